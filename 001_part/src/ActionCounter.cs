@@ -53,10 +53,10 @@ public class ActionCounter : IScrollableWindow
 
 		// One counter row per action type and one column per animal type, so every action/animal
 		// pair has a slot; saves and achievements index this grid directly.
-		count = new int[(int)ActionType.MAX][];
-		for (int i = 0; i < (int)ActionType.MAX; i++)
+		count = new int[(int)ActionType.numActions][];
+		for (int i = 0; i < (int)ActionType.numActions; i++)
 		{
-			count[i] = new int[(int)AnimalType.MAX];
+			count[i] = new int[(int)AnimalType.numTypes];
 		}
 	}
 	
@@ -175,7 +175,7 @@ public class ActionCounter : IScrollableWindow
 	{
 		// Money is summed as an amount, not a count of actions, and always lands in the "none"
 		// column.
-		count[(int)ActionType.collectMoney][(int)AnimalType.none] += _value;
+		count[(int)ActionType.earnMoney][(int)AnimalType.none] += _value;
 		
 		CheckAchievements(true);
 	}
@@ -249,17 +249,17 @@ public class ActionCounter : IScrollableWindow
 		}
 		data += "&";
 
-		for (int i = 0; i < (int)ActionType.MAX; i++)
+		for (int i = 0; i < (int)ActionType.numActions; i++)
 		{
-			for (int j = 0; j < (int)AnimalType.MAX; j++)
+			for (int j = 0; j < (int)AnimalType.numTypes; j++)
 			{
 				data += count[i][j].ToString();
-				if (j + 1 < (int)AnimalType.MAX)
+				if (j + 1 < (int)AnimalType.numTypes)
 				{
 					data += "|";
 				}
 			}
-			if (i + 1 < (int)ActionType.MAX)
+			if (i + 1 < (int)ActionType.numActions)
 			{
 				data += "&";
 			}

@@ -47,6 +47,7 @@ public class SeasonManager : MonoBehaviour
 	void Start()
 	{
 		instance = this;
+		actDate = useOverrideDate ? new GameTime(overrideDate) : new GameTime(System.DateTime.Now);
 	}
 	
 	// Update is called once per frame

@@ -846,7 +846,7 @@ public class ItemStore : MonoBehaviour
 
 
 		byte[] clearTextBytes = UTF8Encoding.UTF8.GetBytes(ClearText);
-		SymmetricAlgorithm rijn = SymmetricAlgorithm.Create();
+		SymmetricAlgorithm rijn = Aes.Create();
 		
 		MemoryStream ms = new MemoryStream();
 		
@@ -867,7 +867,7 @@ public class ItemStore : MonoBehaviour
 	{
 		byte[] encryptedBytes = Convert.FromBase64String(EncryptedText);
 		MemoryStream ms = new MemoryStream();
-		SymmetricAlgorithm rijn = SymmetricAlgorithm.Create();
+		SymmetricAlgorithm rijn = Aes.Create();
 		
 		byte[] key = Encoding.ASCII.GetBytes("ryojvlzmdalyglrj");
 		byte[] IV = Encoding.ASCII.GetBytes(strKey);

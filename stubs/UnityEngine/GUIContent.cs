@@ -1,0 +1,18 @@
+// Stand-in for Unity's engine: text and image shown by a GUI control. Written for this project's callers; not Unity's code.
+namespace UnityEngine
+{
+	public class GUIContent
+	{
+		string m_Text = "", m_Tooltip = "";
+		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+		public Texture image { get; set; }
+		public string tooltip { get { return m_Tooltip; } set { m_Tooltip = value ?? ""; } }
+
+		public static GUIContent none { get; } = new GUIContent();
+
+		public GUIContent() { }
+		public GUIContent(string _text) { text = _text; }
+		public GUIContent(Texture _image) { image = _image; }
+		public GUIContent(string _text, Texture _image) { text = _text; image = _image; }
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in for Unity's engine: rectangle edge offsets (padding, margins, borders). Written for this project's callers; not Unity's code.
+namespace UnityEngine
+{
+	public class RectOffset
+	{
+		public int left { get; set; }
+		public int right { get; set; }
+		public int top { get; set; }
+		public int bottom { get; set; }
+
+		public RectOffset() { }
+
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			this.left = left; this.right = right; this.top = top; this.bottom = bottom;
+		}
+
+		public int horizontal { get { return left + right; } }
+		public int vertical { get { return top + bottom; } }
+
+		public Rect Add(Rect rect)
+		{
+			return new Rect(rect.x - left, rect.y - top, rect.width + left + right, rect.height + top + bottom);
+		}
+
+		public Rect Remove(Rect rect)
+		{
+			return new Rect(rect.x + left, rect.y + top, rect.width - left - right, rect.height - top - bottom);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's engine: a texture a camera renders into (no pixels here). Written for this project's callers; not Unity's code.
+namespace UnityEngine
+{
+	public class RenderTexture : Texture
+	{
+		public int depth { get; set; }
+		public static RenderTexture active { get; set; }
+
+		public RenderTexture(int _width, int _height, int _depth) { m_Width = _width; m_Height = _height; depth = _depth; }
+		public void Release() { if (active == this) active = null; }
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's engine: the base of textures. Written for this project's callers; not Unity's code.
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		internal int m_Width, m_Height;
+		public virtual int width { get { return m_Width; } set { m_Width = value; } }
+		public virtual int height { get { return m_Height; } set { m_Height = value; } }
+	}
+}
