@@ -89,7 +89,7 @@ public static class Scene
 		LocaManager loca = managers.AddComponent<LocaManager>();
 		loca.locale = "en";
 		loca.supportedLocales = new[] { "en" };
-		loca.mappings = new[] { new LocaManager.LocaMapping { requestedLoca = "us", usedLoca = "en" } };
+		loca.mappings = new[] { new LocaManager.LocaMapping { requestedLoca = "de", usedLoca = "en" } };
 		Savegame save = managers.AddComponent<Savegame>();
 		save.savegameName = "savegame";
 		save.savegameKey = "park-rescue-key";
@@ -153,9 +153,9 @@ public static class Scene
 		data.adoptionPics = new[] { Tex("adoption_1"), Tex("adoption_2") };
 		data.transporterPics = new[] { Tex("van_1"), Tex("van_2") };
 		data.specialAnimals = new[] {
-			new AnimalInfo { animalType = AnimalType.squirrel, name = "NAME_SPECIAL_1", weight = 0.3f, wellness = 0.3f, health = 0.5f, affliction = 0 },
-			new AnimalInfo { animalType = AnimalType.skunk, name = "NAME_SPECIAL_2", weight = 0.5f, wellness = 1f, health = 1f, affliction = -1 },
-			new AnimalInfo { animalType = AnimalType.squirrel, name = "NAME_SPECIAL_3", weight = 0.4f, wellness = 0.5f, health = 1f, affliction = -1 },
+			new AnimalInfo { animalType = AnimalType.squirrel, name = "NAME_SPECIAL_1", prefab = squirrels[0], weight = 0.3f, wellness = 0.3f, health = 0.5f, affliction = 0 },
+			new AnimalInfo { animalType = AnimalType.skunk, name = "NAME_SPECIAL_2", prefab = skunks[0], weight = 0.5f, wellness = 1f, health = 1f, affliction = -1 },
+			new AnimalInfo { animalType = AnimalType.squirrel, name = "NAME_SPECIAL_3", prefab = squirrels[1], weight = 0.4f, wellness = 0.5f, health = 1f, affliction = -1 },
 		};
 		data.freeAnimalTypes = new[] { AnimalType.squirrel, AnimalType.skunk };
 		data.numNames = 10;

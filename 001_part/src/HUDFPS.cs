@@ -32,6 +32,7 @@ public class HUDFPS : MonoBehaviour {
 	// Coroutine that calculates fps
 	IEnumerator FPS() {
 		for(;;){
+			yield return new WaitForSeconds(frequency);
 			// Calculate FPS
 			float fps = accum/frames;
 			sFPS = fps.ToString("f"+Mathf.Clamp(nbDecimal, 0, 10));
@@ -41,7 +42,6 @@ public class HUDFPS : MonoBehaviour {
 			accum = 0.0F;
 			frames = 0;
 			
-			yield return new WaitForSeconds(frequency);
 		}
 	}
 	

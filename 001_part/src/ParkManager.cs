@@ -80,7 +80,6 @@ public class ParkManager : ISavedata
 
         lastSelectedAnimalType = _box.animalType;
 
-        // Availability is currently always true, so the store popup branch is never reached.
         if (IsAnimalAvailable(_box.animalType))
         {
             actAnimalBox = _box;
@@ -126,7 +125,7 @@ public class ParkManager : ISavedata
 
     public static bool IsAnimalAvailable(AnimalType _type)
     {
-        return true;
+        return animalAvailable[(int)_type];
     }
 
     public static void OnDayFinished()

@@ -13,7 +13,8 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return dataFolder; } }
-		public static string dataPath { get { return Path.Combine(dataFolder, "app"); } }
+		// Three folders deep, so that paths going up from it (the screenshot folder) stay inside the data folder.
+		public static string dataPath { get { return Path.Combine(dataFolder, "player", "app", "Data"); } }
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// The host points the data folder at its --data directory before the scene loads.

@@ -14,12 +14,15 @@ namespace UnityEngine
 			public readonly string kind, name, text;
 			public readonly Rect rect;   // screen pixels, origin top-left
 			public readonly float alpha;
-			public Drawn(string _kind, string _name, string _text, Rect _rect, float _alpha) { kind = _kind; name = _name ?? ""; text = _text ?? ""; rect = _rect; alpha = _alpha; }
+			public readonly Color color;   // GUI.color when drawn
+			public Drawn(string _kind, string _name, string _text, Rect _rect, Color _color) { kind = _kind; name = _name ?? ""; text = _text ?? ""; rect = _rect; color = _color; alpha = _color.a; }
 			static int I(float _f) { return Mathf.RoundToInt(_f); }
+			static string F(float _f) { return _f.ToString("0.##", CultureInfo.InvariantCulture); }
 			public override string ToString()
 			{
 				string s = kind + " \"" + text.Replace("\r", "").Replace("\n", "\\n") + "\" style=" + name + " (" + I(rect.x) + "," + I(rect.y) + "," + I(rect.width) + "," + I(rect.height) + ")";
-				return alpha < 1f ? s + " alpha=" + alpha.ToString("0.##", CultureInfo.InvariantCulture) : s;
+				if (alpha < 1f) s += " alpha=" + F(alpha);
+				return color.r < 1f || color.g < 1f || color.b < 1f ? s + " color=" + F(color.r) + "," + F(color.g) + "," + F(color.b) : s;
 			}
 		}
 
@@ -71,7 +74,7 @@ namespace UnityEngine
 		static Rect Add(string _kind, string _name, string _text, Rect _r)
 		{
 			Rect s = ToScreen(_r);
-			current.Add(new Drawn(_kind, _name, _text, s, color.a));
+			current.Add(new Drawn(_kind, _name, _text, s, color));
 			return s;
 		}
 		static string NameOf(GUIStyle _style, GUIStyle _default, Texture _image)
@@ -140,7 +143,7 @@ namespace UnityEngine
 			Rect s = ToScreen(_r);
 			if (enabled && Input.GetMouseButton(0) && s.width > 0 && Inside(s, TopLeft(Input.pressPosition)))
 				_value = _left + (_right - _left) * Mathf.Clamp01((Input.mousePosition.x - s.x) / s.width);
-			current.Add(new Drawn("slider", (_slider ?? GUIStyle.none).name, _value.ToString("0.###", CultureInfo.InvariantCulture), s, color.a));
+			current.Add(new Drawn("slider", (_slider ?? GUIStyle.none).name, _value.ToString("0.###", CultureInfo.InvariantCulture), s, color));
 			return _value;
 		}
 

@@ -65,6 +65,7 @@ namespace ItemStoreInterface
 		/// <param name="productId">Product identifier.</param>
 		public void ValidateProductId(string productId)
 		{
+			this.itemStoreInterface.Call("validateProducts", productId);
 		}
 		
 		/// <summary>
