@@ -548,6 +548,7 @@ public static class Scene
 		Animator anim = g.GetComponent<Animator>();
 		// An action clip plays once the walk has ended, then reports its end.
 		for (int i = 0; i <= 9; i++) anim.AddClip("moving=false&action=" + i, 3f, i >= 1 && i <= 3 ? "OnIdleFinished" : "OnActionFinished");
+		anim.AddClip("entry", 2f, "OnIdleFinished");
 		anim.AddClip("touch", 1f, "OnActionFinished");
 		anim.AddClip("feed", 1f, "OnActionFinished");
 		anim.AddClip("wrong_item", 1f, "OnActionFinished");

@@ -25,6 +25,7 @@ namespace UnityEngine
 		List<Clip> clips = new List<Clip>();
 		List<Pending> pending = new List<Pending>();
 		HashSet<string> touched = new HashSet<string>();
+		bool entered;
 		Dictionary<string, bool> tickBools = new Dictionary<string, bool>();	// values as of the last tick
 		Dictionary<string, int> tickInts = new Dictionary<string, int>();
 		Dictionary<string, float> tickFloats = new Dictionary<string, float>();
@@ -39,6 +40,7 @@ namespace UnityEngine
 		// condition holds and every other condition holds now (a plain name that did not change holds only for a bool that
 		// is true). E.g. "moving=false&action=4": an animal stopped walking and its action is 4; setting action=4 and
 		// moving=true in the same frame schedules nothing.
+		// The key "entry" stands for the default state: it is reached at the animator's first tick.
 		// After seconds of game time (ticking only while the animator is enabled and its object active, times speed) the
 		// event is sent: gameObject.SendMessage(method, AnimationEvent, DontRequireReceiver). Pending events keep running
 		// when the parameter changes again; a new change schedules another.
@@ -123,6 +125,11 @@ namespace UnityEngine
 
 		protected internal override void EngineFrame()
 		{
+			if (!entered)
+			{
+				entered = true;
+				foreach (Clip c in clips) if (c.key == "entry") pending.Add(new Pending { clip = c, left = c.seconds });
+			}
 			Schedule();
 			triggers.Clear();
 			if (pending.Count == 0) return;
@@ -155,6 +162,7 @@ namespace UnityEngine
 			triggers = new HashSet<string>();
 			pending = new List<Pending>();
 			touched = new HashSet<string>();
+			entered = false;
 			tickBools = new Dictionary<string, bool>();
 			tickInts = new Dictionary<string, int>();
 			tickFloats = new Dictionary<string, float>();
