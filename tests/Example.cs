@@ -21,12 +21,14 @@ public static class Example
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "example.dll"));
 		psi.ArgumentList.Add("--data");
 		psi.ArgumentList.Add(_data);
-		foreach (string a in _args) psi.ArgumentList.Add(a);
-		psi.ArgumentList.Add(script);
+		// LANG=... sets the process's language (the device's locale) instead of being an argument.
 		psi.Environment["LANG"] = "en_US.UTF-8";
 		foreach (string a in _args)
+		{
 			if (a.StartsWith("LANG=")) psi.Environment["LANG"] = a.Substring(5);
-		psi.ArgumentList.Remove(Array.Find(_args, a => a.StartsWith("LANG=")) ?? "\0");
+			else psi.ArgumentList.Add(a);
+		}
+		psi.ArgumentList.Add(script);
 		using (Process p = Process.Start(psi))
 		{
 			var err = p.StandardError.ReadToEndAsync();
