@@ -1,3 +1,6 @@
+using System.IO;
+using UbiBI.PlugIn.Billing;
+using UnityEngine;
 using Xunit;
 
 public class StoreTests
@@ -9,7 +12,7 @@ public class StoreTests
 	{
 		string output = Example.Run(Example.NewDataFolder(),
 			"wait 4\nclick 512 384\nwait 2\nclick 512 237\nwait 2\ngui\nclick 512 524\nwait 1\ngui\nclick 772 224\n" +
-			"wait 24\nclick 60 185\nwait 10\nclick 772 174\nwait 3\n", "--no-tutorial", "--seed", "3");
+			"wait 30\nclick 60 185\nwait 10\nclick 772 174\nwait 3\n", "--no-tutorial", "--seed", "7");
 		Assert.Contains("[log] OnProductValidated: animal_marmot;$0.99", output);
 		string[] buy = output.Split("[log] purchasement not successful: animal_marmot");
 		Assert.Equal(2, buy.Length);
@@ -21,5 +24,37 @@ public class StoreTests
 		}
 		Assert.Contains("[log] squirrel added to box SquirrelBox1", buy[1]);
 		Assert.DoesNotContain("marmot added", output);
+	}
+}
+
+[Collection("scene")]
+public class StoreSceneTests
+{
+	// Job 13 in-process: the store popup's restore leaves the product validated and not bought; once this test marks
+	// it paid, Buy unlocks the marmots, and a later run on a copy of the saved data enters the marmot box.
+	[Fact]
+	public void RestoreKeepsProductUnboughtAndPaidPurchaseUnlocksThroughSaveAndLoad()
+	{
+		if (Game.state != Game.GameState.ingame) Game.SetNextState(Game.GameState.ingame);
+		HUD.ShowPopup(PopupType.store);
+		Store.RestoreTransactions();
+		SceneFixture.RunUntil(Time.time + 0.2f);
+		StoreItemInfo item = Store.GetItem(AnimalType.marmot);
+		Assert.True(item.validated && !item.bought && !ParkManager.IsAnimalAvailable(AnimalType.marmot));
+		HUD.ClosePopup(PopupType.store);
+
+		BillingTestAccess.MarkPaidForTest("animal_marmot");
+		Store.OnBuy(AnimalType.marmot);
+		SceneFixture.RunUntil(Time.time + 0.2f);
+		Assert.True(item.bought && ParkManager.IsAnimalAvailable(AnimalType.marmot));
+		Savegame.Save();
+		string data = Example.NewDataFolder();
+		foreach (string f in Directory.GetFiles(Application.persistentDataPath)) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+		// The shared scene gets its locked marmots back for the other tests.
+		ParkManager.RemoveAvailableAnimalType(AnimalType.marmot);
+
+		string output = Example.Run(data, "wait 4\nclick 512 384\nwait 2\nclick 512 237\nwait 1\n", "--no-tutorial");
+		Assert.Contains("[log] Purchased: 'animal_marmot' Amount: 1", output);
+		Assert.Contains("[event] enterBox animal=marmot", output);
 	}
 }

@@ -170,16 +170,13 @@ public class ItemStore : MonoBehaviour
 
 	#region update
 
-	/// <summary>
-	/// Sends the next queued product validation, one request at a time.
-	/// </summary>
 	void Update()
 	{
-		if (!this.validationSent && this.itemsToValidate != null && this.itemsToValidate.Count > 0)
+		// one validation request at a time; OnProductValidated allows the next one
+		if (!this.validationSent && this.itemsToValidate != null)
 		{
 			this.validationSent = true;
 			string productId = this.itemsToValidate.Pop();
-
 			if (Application.isEditor)
 			{
 				StartCoroutine(this.DelayedValidation(UnityEngine.Random.Range(1f, 3f), productId));
