@@ -67,15 +67,20 @@ public static class Program
 			break;
 		case "drag":
 			{
-				float x1 = F(_c[1]), y1 = F(_c[2]), x2 = F(_c[3]), y2 = F(_c[4]);
-				int n = Math.Max(1, Mathf.RoundToInt((_c.Length > 5 ? F(_c[5]) : 0.5f) / Time.step));
-				Move(x1, y1);
+				// drag X1 Y1 X2 Y2 [X3 Y3 ...] [S]: press at the first point, pass each point in turn over S seconds, release at the last.
+				int n = (_c.Length - 1) / 2 * 2;
+				int legFrames = Math.Max(1, Mathf.RoundToInt((_c.Length - 1 > n ? F(_c[_c.Length - 1]) : 0.5f) / Time.step / (n / 2 - 1)));
+				Move(F(_c[1]), F(_c[2]));
 				Input.SetMouseButton(0, true);
 				Frames(1);
-				for (int i = 1; i <= n; i++)
+				for (int p = 3; p < n; p += 2)
 				{
-					Move(Mathf.Lerp(x1, x2, (float)i / n), Mathf.Lerp(y1, y2, (float)i / n));
-					Frames(1);
+					float x1 = F(_c[p - 2]), y1 = F(_c[p - 1]), x2 = F(_c[p]), y2 = F(_c[p + 1]);
+					for (int i = 1; i <= legFrames; i++)
+					{
+						Move(Mathf.Lerp(x1, x2, (float)i / legFrames), Mathf.Lerp(y1, y2, (float)i / legFrames));
+						Frames(1);
+					}
 				}
 				Input.SetMouseButton(0, false);
 				Frames(3);

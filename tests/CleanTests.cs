@@ -3,24 +3,30 @@ using Xunit;
 
 public class CleanTests
 {
-	// Job 8, as far as a straight drag reaches: after an adoption the box is dirty (dirt, bucket) and the spade
-	// slides in; a spade drag through a pile that ends away from the bucket picks the pile up and puts it back
-	// (after it has faded out), so the same drag picks it up again; no pile reached the bucket, so nothing is
-	// swept and the hose stays in.
+	// Job 8: after an adoption the box is dirty and the spade slides in; a pile dragged away from the bucket is put
+	// back; piles dropped on the bucket are swept and the hose comes out; hosing both dirt patches cleans the box:
+	// the hose, dirt and bucket go and the inventory comes back.
 	[Fact]
-	public void SpadeDragBesideTheBucketPutsThePileBack()
+	public void SpadeSweepsPilesIntoTheBucketAndTheHoseCleansTheBox()
 	{
 		string output = Example.Run(Example.NewDataFolder(),
-			"wait 4\nclick 512 384\nwait 28\nclick 60 265\nwait 3\nclick 372 524\nwait 2\ngui\nfind SkunkBox1_Dirt1\nfind SkunkBox1_Bucket\n" +
-			"drag 512 708 573 100 2.5\nwait 1\ndrag 512 708 573 100 2.5\nwait 1\nfind SkunkBox1_Hose\ngui\n", "--no-tutorial", "--seed", "1");
-		string[] parts = output.Substring(output.IndexOf("[event] AnimalAdoption")).Split("[find] SkunkBox1_Dirt1 421 403");
-		Assert.Equal(2, parts.Length);
+			"wait 4\nclick 512 384\nwait 28\nclick 60 265\nwait 3\nclick 372 524\nwait 2\ngui\nfind SkunkBox1_Dirt1\n" +
+			"drag 512 708 573 100 2.5\nwait 1\nfind SkunkBox1_Hose\ndrag 512 708 556 268 737 442 2\nwait 1\ndrag 512 708 596 268 737 442 2\nwait 1\nfind SkunkBox1_Hose\n" +
+			"drag 405 403 437 403 5\nwait 1\ndrag 556 469 588 469 5\nwait 2\ngui\nfind SkunkBox1_Hose\nfind SkunkBox1_Dirt1\nfind SkunkBox1_Bucket\n", "--no-tutorial", "--seed", "1");
+		string[] parts = output.Substring(output.IndexOf("[event] AnimalAdoption")).Split("[find] SkunkBox1_");
 		Assert.Contains("texture \"\" style=btn_spade (462,658,100,100)", parts[0]);
-		Assert.Contains("[find] SkunkBox1_Bucket 737 442", parts[1]);
-		Assert.Equal(2, parts[1].Split('\n').Count(l => l.Trim() == "[sound] drag"));
+		Assert.StartsWith("Dirt1 421 403", parts[1]);
+		// The first drag ends away from the bucket: the pile goes back and nothing is swept.
+		Assert.Contains("[sound] drag", parts[1]);
 		Assert.DoesNotContain("[sound] drop", parts[1]);
-		Assert.DoesNotContain("sweepBox", parts[1]);
-		string end = parts[1].Substring(parts[1].IndexOf("[find] SkunkBox1_Hose not found"));
-		Assert.Contains("texture \"\" style=btn_spade (462,658,100,100)", end);
+		Assert.StartsWith("Hose not found", parts[2]);
+		Assert.Equal(2, parts[2].Split('\n').Count(l => l.Trim() == "[sound] drop"));
+		Assert.Contains("[log] Action: sweepBox", parts[2]);
+		Assert.StartsWith("Hose 237 473", parts[3]);
+		Assert.Contains("[log] Action: cleanBox", parts[3]);
+		Assert.Contains("label \"food\" style=inventory_item", parts[3]);
+		Assert.StartsWith("Hose not found", parts[4]);
+		Assert.StartsWith("Dirt1 not found", parts[5]);
+		Assert.StartsWith("Bucket not found", parts[6]);
 	}
 }
