@@ -220,10 +220,11 @@ public class Tutorial : ISavedata {
 			return true;
 		if( _box == null )
 			return false;
-		if( _box == GetTutorialBox() )
-			return true;
+		// A step that points at the skunk box leads there only.
+		if( instance.targetCollider != null )
+			return instance.targetCollider.gameObject == _box.gameObject;
 
-		return instance.targetCollider != null && instance.targetCollider.gameObject == _box.gameObject;
+		return _box == GetTutorialBox();
 	}
 
 	/// <summary>
