@@ -93,7 +93,7 @@ public class CamControl : MonoBehaviour
 		else
 		{
 			// move cam
-			if( delta.magnitude < 0.005f )
+			if( delta.magnitude < 0.005f && deltaHeight == 0.0f )
 			{
 				delta = Vector2.zero;
 				// Damping is reset once the camera comes to rest.
