@@ -70,8 +70,6 @@ public static class Scene
 	}
 	#endregion
 
-	public static Dictionary<string, Object> made = new Dictionary<string, Object>();
-
 	public static void Build(bool _tutorial)
 	{
 		LayerMask.SetLayerName(layerClick, "clickable");
@@ -240,7 +238,6 @@ public static class Scene
 		cc.moveRect = new Rect(-15, -30, 30, 20);
 		cc.moveHeight = new Vector2(8, 30);
 		cc.startPosition = start;
-		made["camera"] = cam;
 	}
 
 	static GameObject ParticleEffectPrefab(string _name)

@@ -6,7 +6,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		public float pitch = 1f;
 		bool playing;
 		float played;
 

@@ -9,9 +9,6 @@ namespace UnityEngine
 		bool aspectSet;
 
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
 		public RenderTexture targetTexture;
 
 		// The first enabled camera of an active object tagged "MainCamera", else the first enabled camera of an active object.

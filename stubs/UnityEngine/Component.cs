@@ -11,26 +11,14 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type _type) { return owner.GetComponent(_type); }
-		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool _includeInactive) where T : class { return owner.GetComponentsInChildren<T>(_includeInactive); }
-		public T GetComponentInParent<T>() where T : class { return owner.GetComponentInParent<T>(); }
 
 		public void SendMessage(string _method) { owner.SendMessage(_method); }
-		public void SendMessage(string _method, object _value) { owner.SendMessage(_method, _value); }
-		public void SendMessage(string _method, SendMessageOptions _options) { owner.SendMessage(_method, _options); }
-		public void SendMessage(string _method, object _value, SendMessageOptions _options) { owner.SendMessage(_method, _value, _options); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public AudioSource audio { get { return owner.audio; } }
-		public Camera camera { get { return owner.camera; } }
-		public Collider collider { get { return owner.collider; } }
-		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
 
 		// Engine hooks for the stand-in's own components: a per-frame tick and a call after Instantiate copied the fields.
 		protected internal virtual void EngineFrame() { }
@@ -58,7 +46,6 @@ namespace UnityEngine
 		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(System.Collections.IEnumerator _routine) { return Engine.StartCoroutine(this, _routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public static void print(object _msg) { Debug.Log(_msg); }
 	}
 }

@@ -6,6 +6,5 @@ namespace UnityEngine
 		public static void Log(object _msg) { Engine.Out.WriteLine("[log] " + _msg); }
 		public static void LogWarning(object _msg) { Engine.Out.WriteLine("[warn] " + _msg); }
 		public static void LogError(object _msg) { Engine.Out.WriteLine("[error] " + _msg); }
-		public static void LogException(System.Exception _e) { Engine.Out.WriteLine("[error] " + _e); }
 	}
 }

@@ -3,16 +3,14 @@ namespace UnityEngine
 {
 	public class GUIContent
 	{
-		string m_Text = "", m_Tooltip = "";
+		string m_Text = "";
 		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public Texture image { get; set; }
-		public string tooltip { get { return m_Tooltip; } set { m_Tooltip = value ?? ""; } }
 
 		public static GUIContent none { get; } = new GUIContent();
 
 		public GUIContent() { }
 		public GUIContent(string _text) { text = _text; }
 		public GUIContent(Texture _image) { image = _image; }
-		public GUIContent(string _text, Texture _image) { text = _text; image = _image; }
 	}
 }

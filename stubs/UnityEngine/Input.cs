@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		static Vector3 mouse;
 		static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static readonly Touch[] noTouches = new Touch[0];
 		// Mouse position (pixels, y up) at the last press of button 0, for GUI's clicks and sliders.
 		internal static Vector3 pressPosition;
@@ -15,9 +15,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Vector3 acceleration { get; private set; }
 		public static Touch[] touches { get { return noTouches; } }
-		public static int touchCount { get { return 0; } }
-		public static bool anyKey { get { return keys.Count > 0 || buttons[0] || buttons[1] || buttons[2]; } }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown[0] || buttonsDown[1] || buttonsDown[2]; } }
 
 		static bool Valid(int _b) { return _b >= 0 && _b < 3; }
 		public static bool GetMouseButton(int _b) { return Valid(_b) && buttons[_b]; }
@@ -27,7 +24,6 @@ namespace UnityEngine
 		static int MouseOf(KeyCode _k) { return _k >= KeyCode.Mouse0 && _k <= KeyCode.Mouse2 ? _k - KeyCode.Mouse0 : -1; }
 		public static bool GetKey(KeyCode _k) { int m = MouseOf(_k); return m >= 0 ? buttons[m] : keys.Contains(_k); }
 		public static bool GetKeyDown(KeyCode _k) { int m = MouseOf(_k); return m >= 0 ? buttonsDown[m] : keysDown.Contains(_k); }
-		public static bool GetKeyUp(KeyCode _k) { int m = MouseOf(_k); return m >= 0 ? buttonsUp[m] : keysUp.Contains(_k); }
 
 		public static void SetMousePosition(Vector2 _pixelsYUp) { mouse = new Vector3(_pixelsYUp.x, _pixelsYUp.y, 0f); }
 		public static void SetMouseButton(int _button, bool _down)
@@ -42,14 +38,14 @@ namespace UnityEngine
 			int m = MouseOf(_key);
 			if (m >= 0) { SetMouseButton(m, _down); return; }
 			if (_down ? !keys.Add(_key) : !keys.Remove(_key)) return;
-			(_down ? keysDown : keysUp).Add(_key);
+			if (_down) keysDown.Add(_key);
 		}
 		public static void SetAcceleration(Vector3 _acc) { acceleration = _acc; }
 
 		internal static void EndFrame()
 		{
 			for (int i = 0; i < 3; i++) buttonsDown[i] = buttonsUp[i] = false;
-			keysDown.Clear(); keysUp.Clear();
+			keysDown.Clear();
 		}
 	}
 }

@@ -9,11 +9,6 @@ namespace UnityEngine
 			names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water";
 		}
 
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask _mask) { return _mask.m_Mask; }
-		public static implicit operator LayerMask(int _mask) { LayerMask m = new LayerMask(); m.m_Mask = _mask; return m; }
-
 		public static void SetLayerName(int _layer, string _name) { names[_layer] = _name; }
 		// An unknown name gives -1.
 		public static int NameToLayer(string _name)
@@ -21,6 +16,5 @@ namespace UnityEngine
 			for (int i = 0; i < names.Length; i++) if (names[i] != null && names[i] == _name) return i;
 			return -1;
 		}
-		public static string LayerToName(int _layer) { return _layer >= 0 && _layer < 32 ? names[_layer] ?? "" : ""; }
 	}
 }

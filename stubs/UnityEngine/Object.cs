@@ -1,6 +1,4 @@
 // Stand-in for Unity's engine: the base of all engine objects. Written for this project's callers; not Unity's code.
-using System;
-
 namespace UnityEngine
 {
 	public class Object
@@ -11,25 +9,11 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-		public int GetInstanceID() { return id; }
 
-		public static void Destroy(Object _obj) { Destroy(_obj, 0f); }
-		public static void Destroy(Object _obj, float _t) { if (_obj != null) Engine.QueueDestroy(_obj, _t); }
-		public static void DestroyImmediate(Object _obj) { if (_obj != null) Engine.DestroyNow(_obj); }
+		public static void Destroy(Object _obj) { if (_obj != null) Engine.QueueDestroy(_obj, 0f); }
 		public static void DontDestroyOnLoad(Object _obj) { }
 
-		public static Object Instantiate(Object _original) { return Engine.Instantiate(_original); }
-		public static Object Instantiate(Object _original, Vector3 _position, Quaternion _rotation)
-		{
-			Object o = Engine.Instantiate(_original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : o is Component ? ((Component)o).transform : null;
-			if (t != null) { t.position = _position; t.rotation = _rotation; }
-			return o;
-		}
 		public static T Instantiate<T>(T _original) where T : Object { return (T)Engine.Instantiate(_original); }
-
-		public static T FindObjectOfType<T>() where T : Object { var l = Engine.FindObjects<T>(); return l.Count > 0 ? l[0] : null; }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjects<T>().ToArray(); }
 
 		static bool IsNull(Object _o) { return ReferenceEquals(_o, null) || _o.destroyed; }
 		public static bool operator ==(Object _a, Object _b)

@@ -20,7 +20,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { Wake(); return playing; } }
-		public bool isStopped { get { Wake(); return !playing; } }
 		// Particles live only while playing: (int)emissionRate of them while emitting, none otherwise.
 		public int particleCount { get { Wake(); return playing && enableEmission ? (int)emissionRate : 0; } }
 		public bool IsAlive() { Wake(); return playing; }
@@ -33,7 +32,6 @@ namespace UnityEngine
 			elapsed = 0f;
 		}
 		public void Stop() { Wake(); playing = false; elapsed = 0f; }
-		public void Clear() { }
 
 		// A play that does not loop lasts duration, then stops by itself.
 		protected internal override void EngineFrame()

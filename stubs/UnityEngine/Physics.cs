@@ -5,12 +5,6 @@ namespace UnityEngine
 {
 	public static class Physics
 	{
-		public const int AllLayers = ~0;
-		public const int DefaultRaycastLayers = ~0;
-
-		public static bool Raycast(Ray _ray, out RaycastHit _hit) { return Raycast(_ray, out _hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray _ray, out RaycastHit _hit, float _distance) { return Raycast(_ray, out _hit, _distance, DefaultRaycastLayers); }
-
 		// Nearest hit wins; a ray that starts inside a box does not hit it (as in Unity).
 		public static bool Raycast(Ray _ray, out RaycastHit _hit, float _distance, int _layerMask)
 		{

@@ -8,9 +8,7 @@ namespace UnityEngine
 		bool m_Own;	// m_Material is this renderer's own instance
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return true; } }
 
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; m_Own = false; } }
 		// The first get copies the shared material into this renderer's own instance; a set material is the renderer's own.
 		public Material material
 		{
@@ -21,11 +19,6 @@ namespace UnityEngine
 				return m_Material;
 			}
 			set { m_Material = value; m_Own = true; }
-		}
-		public Material[] materials
-		{
-			get { Material m = material; return m != null ? new[] { m } : new Material[0]; }
-			set { material = value != null && value.Length > 0 ? value[0] : null; }
 		}
 
 		protected internal override void EngineCloned(Component _source) { m_Own = false; }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1024;
 		public static int height { get; private set; } = 768;
-		public static float dpi { get { return 160f; } }
 		public static void SetResolution(int _width, int _height, bool _fullscreen) { width = _width; height = _height; }
 	}
 }

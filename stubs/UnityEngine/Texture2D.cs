@@ -17,7 +17,6 @@ namespace UnityEngine
 		public override int height { get { return m_Height; } set { m_Height = value; } }
 
 		public void ReadPixels(Rect _source, int _destX, int _destY) { }
-		public void Apply() { }
 
 		public byte[] EncodeToPNG()
 		{

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform parentT;
@@ -16,13 +14,9 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int _i) { return children[_i]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public bool IsChildOf(Transform _parent) { return this == _parent || (parentT != null && parentT.IsChildOf(_parent)); }
-		public void SetParent(Transform _parent) { SetParent(_parent, true); }
 		public void SetParent(Transform _parent, bool _worldPositionStays)
 		{
 			Vector3 pos = position;
@@ -40,19 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform Find(string _path)
-		{
-			Transform t = this;
-			foreach (string part in _path.Split('/'))
-			{
-				Transform found = null;
-				foreach (Transform c in t.children) if (c.gameObject.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
-		}
-
 		public Vector3 position
 		{
 			get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
@@ -64,7 +45,6 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get
@@ -73,10 +53,6 @@ namespace UnityEngine
 				return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z);
 			}
 		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 _p)
 		{
@@ -90,34 +66,14 @@ namespace UnityEngine
 			return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
 		}
 		public Vector3 TransformDirection(Vector3 _d) { return rotation * _d; }
-		public Vector3 InverseTransformDirection(Vector3 _d) { return Quaternion.Inverse(rotation) * _d; }
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale);
-				return parentT == null ? m : parentT.localToWorldMatrix * m;
-			}
-		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public void LookAt(Transform _target) { LookAt(_target.position, Vector3.up); }
-		public void LookAt(Vector3 _worldPosition) { LookAt(_worldPosition, Vector3.up); }
-		public void LookAt(Vector3 _worldPosition, Vector3 _up)
+		public void LookAt(Transform _target) { LookAt(_target.position); }
+		public void LookAt(Vector3 _worldPosition)
 		{
 			Vector3 dir = _worldPosition - position;
-			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, _up);
+			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, Vector3.up);
 		}
 
-		public void Rotate(Vector3 _euler) { Rotate(_euler, Space.Self); }
-		public void Rotate(Vector3 _euler, Space _space)
-		{
-			Quaternion q = Quaternion.Euler(_euler);
-			if (_space == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float _x, float _y, float _z) { Rotate(new Vector3(_x, _y, _z), Space.Self); }
-		public void Rotate(Vector3 _axis, float _angle) { localRotation = localRotation * Quaternion.AngleAxis(_angle, _axis); }
-		public void Translate(Vector3 _v) { position = position + rotation * _v; }
+		public void Rotate(Vector3 _euler) { localRotation = localRotation * Quaternion.Euler(_euler); }
 	}
 }
