@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		public void Call(string _method, params object[] _args) { CallMethod(_method, false, _args); }
 		public T Call<T>(string _method, params object[] _args) { return Convert<T>(CallMethod(_method, false, _args)); }
-		public void CallStatic(string _method, params object[] _args) { CallMethod(_method, true, _args); }
-		public T CallStatic<T>(string _method, params object[] _args) { return Convert<T>(CallMethod(_method, true, _args)); }
 
 		// A static field or property of the class.
 		public T GetStatic<T>(string _field)

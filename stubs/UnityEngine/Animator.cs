@@ -61,9 +61,8 @@ namespace UnityEngine
 		public void SetBool(string _name, bool _value) { bools[_name] = _value; touched.Add(_name); }
 		public void SetInteger(string _name, int _value) { ints[_name] = _value; touched.Add(_name); }
 		public void SetFloat(string _name, float _value) { floats[_name] = _value; touched.Add(_name); }
-		// A trigger stays set (GetBool gives true) until ResetTrigger or the animator's next tick, as if a transition took it.
+		// A trigger stays set (GetBool gives true) until the animator's next tick, as if a transition took it.
 		public void SetTrigger(string _name) { triggers.Add(_name); touched.Add(_name); }
-		public void ResetTrigger(string _name) { triggers.Remove(_name); }
 
 		bool IsBoolTrue(string _name) { bool v; return bools.TryGetValue(_name, out v) && v; }
 		// The parameter was "just set": a trigger fired, a bool went from false to true, an int or float changed since the last tick.

@@ -4,14 +4,12 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { Android }
 
 	public static class Application
 	{
 		static string dataFolder = Path.Combine(Path.GetTempPath(), "game-data");
 
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return dataFolder; } }
 		// Three folders deep, so that paths going up from it (the screenshot folder) stay inside the data folder.
 		public static string dataPath { get { return Path.Combine(dataFolder, "player", "app", "Data"); } }

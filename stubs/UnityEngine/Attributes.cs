@@ -9,9 +9,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type _t) { m_Type0 = _t; }
-		public RequireComponent(Type _t, Type _t1) { m_Type0 = _t; m_Type1 = _t1; }
-		public RequireComponent(Type _t, Type _t1, Type _t2) { m_Type0 = _t; m_Type1 = _t1; m_Type2 = _t2; }
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float _seconds) { seconds = _seconds; }
 	}
-	public class WaitForEndOfFrame : YieldInstruction { }
 	public class Coroutine : YieldInstruction
 	{
 		internal System.Collections.IEnumerator routine;

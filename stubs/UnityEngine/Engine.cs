@@ -46,8 +46,7 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject _go, Type _type)
 		{
 			foreach (RequireComponent rc in _type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (t != null && _go.GetComponent(t) == null) AddComponent(_go, t);
+				if (_go.GetComponent(rc.m_Type0) == null) AddComponent(_go, rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(_type, true);
 			c.owner = _go;
 			_go.components.Add(c);

@@ -77,12 +77,6 @@ namespace UnityEngine
 			current.Add(new Drawn(_kind, _name, _text, s, color));
 			return s;
 		}
-		static string NameOf(GUIStyle _style, GUIStyle _default, Texture _image)
-		{
-			if (_style != null) return _style.name;
-			if (_image != null) return _image.name;
-			return _default != null ? _default.name : "";
-		}
 		static bool Clicked(Rect _screen)
 		{
 			if (clickConsumed || !enabled || !Input.GetMouseButtonUp(0)) return false;
@@ -91,33 +85,16 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void DoLabel(Rect _r, GUIContent _c, GUIStyle _s) { Add("label", NameOf(_s, skin.label, _c.image), _c.text, _r); }
-		public static void Label(Rect _r, string _text) { DoLabel(_r, new GUIContent(_text), null); }
-		public static void Label(Rect _r, GUIContent _content) { DoLabel(_r, _content ?? GUIContent.none, null); }
-		public static void Label(Rect _r, Texture _image) { DoLabel(_r, new GUIContent(_image), null); }
-		public static void Label(Rect _r, string _text, GUIStyle _style) { DoLabel(_r, new GUIContent(_text), _style ?? GUIStyle.none); }
-		public static void Label(Rect _r, GUIContent _content, GUIStyle _style) { DoLabel(_r, _content ?? GUIContent.none, _style ?? GUIStyle.none); }
-		public static void Label(Rect _r, Texture _image, GUIStyle _style) { DoLabel(_r, new GUIContent(_image), _style ?? GUIStyle.none); }
+		public static void Label(Rect _r, string _text, GUIStyle _style) { Add("label", _style.name, _text, _r); }
+		public static void Label(Rect _r, GUIContent _content, GUIStyle _style) { Add("label", _style.name, _content.text, _r); }
 
-		static bool DoButton(Rect _r, GUIContent _c, GUIStyle _s) { return Clicked(Add("button", NameOf(_s, skin.button, _c.image), _c.text, _r)); }
-		public static bool Button(Rect _r, string _text) { return DoButton(_r, new GUIContent(_text), null); }
-		public static bool Button(Rect _r, GUIContent _content) { return DoButton(_r, _content ?? GUIContent.none, null); }
-		public static bool Button(Rect _r, Texture _image) { return DoButton(_r, new GUIContent(_image), null); }
-		public static bool Button(Rect _r, string _text, GUIStyle _style) { return DoButton(_r, new GUIContent(_text), _style ?? GUIStyle.none); }
-		public static bool Button(Rect _r, GUIContent _content, GUIStyle _style) { return DoButton(_r, _content ?? GUIContent.none, _style ?? GUIStyle.none); }
-		public static bool Button(Rect _r, Texture _image, GUIStyle _style) { return DoButton(_r, new GUIContent(_image), _style ?? GUIStyle.none); }
+		public static bool Button(Rect _r, string _text, GUIStyle _style) { return Clicked(Add("button", _style.name, _text, _r)); }
+		public static bool Button(Rect _r, GUIContent _content, GUIStyle _style) { return Clicked(Add("button", _style.name, _content.text, _r)); }
 
-		public static void DrawTexture(Rect _r, Texture _image) { DrawTexture(_r, _image, ScaleMode.StretchToFill, true); }
-		public static void DrawTexture(Rect _r, Texture _image, ScaleMode _mode) { DrawTexture(_r, _image, _mode, true); }
-		public static void DrawTexture(Rect _r, Texture _image, ScaleMode _mode, bool _alphaBlend) { Add("texture", _image != null ? _image.name : "", "", _r); }
-
-		public static void Box(Rect _r, string _text) { Box(_r, _text, skin.box); }
-		public static void Box(Rect _r, string _text, GUIStyle _style) { Add("box", (_style ?? GUIStyle.none).name, _text, _r); }
+		public static void DrawTexture(Rect _r, Texture _image) { Add("texture", _image != null ? _image.name : "", "", _r); }
 
 		public static void BeginGroup(Rect _r) { PushGroup(_r, ToScreen(_r)); }
 		public static void BeginGroup(Rect _r, GUIStyle _style) { PushGroup(_r, Add("group", (_style ?? GUIStyle.none).name, "", _r)); }
-		public static void BeginGroup(Rect _r, string _text, GUIStyle _style) { PushGroup(_r, Add("group", (_style ?? GUIStyle.none).name, _text, _r)); }
-		public static void BeginGroup(Rect _r, GUIContent _content, GUIStyle _style) { PushGroup(_r, Add("group", (_style ?? GUIStyle.none).name, (_content ?? GUIContent.none).text, _r)); }
 		static void PushGroup(Rect _r, Rect _screen)
 		{
 			groups.Push(new Group { offset = offset, clip = clip });
@@ -137,7 +114,6 @@ namespace UnityEngine
 			offset = g.offset; clip = g.clip;
 		}
 
-		public static float HorizontalSlider(Rect _r, float _value, float _left, float _right) { return HorizontalSlider(_r, _value, _left, _right, skin.horizontalSlider, skin.horizontalSliderThumb); }
 		public static float HorizontalSlider(Rect _r, float _value, float _left, float _right, GUIStyle _slider, GUIStyle _thumb)
 		{
 			Rect s = ToScreen(_r);
@@ -147,17 +123,13 @@ namespace UnityEngine
 			return _value;
 		}
 
-		public static Rect Window(int _id, Rect _r, WindowFunction _func, string _title) { return Window(_id, _r, _func, new GUIContent(_title), skin.window); }
-		public static Rect Window(int _id, Rect _r, WindowFunction _func, GUIContent _title) { return Window(_id, _r, _func, _title, skin.window); }
-		public static Rect Window(int _id, Rect _r, WindowFunction _func, string _title, GUIStyle _style) { return Window(_id, _r, _func, new GUIContent(_title), _style); }
-		public static Rect Window(int _id, Rect _r, WindowFunction _func, GUIContent _title, GUIStyle _style)
+		public static Rect Window(int _id, Rect _r, WindowFunction _func, string _title)
 		{
-			PushGroup(_r, Add("window", (_style ?? GUIStyle.none).name, (_title ?? GUIContent.none).text, _r));
+			PushGroup(_r, Add("window", skin.window.name, _title, _r));
 			try { if (_func != null) _func(_id); }
 			finally { EndGroup(); }
 			return _r;
 		}
-		public static void DragWindow() { }
 		public static void DragWindow(Rect _position) { }
 	}
 }

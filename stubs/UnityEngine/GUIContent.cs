@@ -5,12 +5,10 @@ namespace UnityEngine
 	{
 		string m_Text = "";
 		public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-		public Texture image { get; set; }
 
 		public static GUIContent none { get; } = new GUIContent();
 
 		public GUIContent() { }
 		public GUIContent(string _text) { text = _text; }
-		public GUIContent(Texture _image) { image = _image; }
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 	[Serializable]
 	public class GUISkin : Object
 	{
-		public GUIStyle label = new GUIStyle("label"), button = new GUIStyle("button"), box = new GUIStyle("box"),
-			window = new GUIStyle("window"), horizontalSlider = new GUIStyle("horizontalslider"),
-			horizontalSliderThumb = new GUIStyle("horizontalsliderthumb");
+		public GUIStyle label = new GUIStyle("label"), window = new GUIStyle("window");
 	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 
 		// Prefabs are objects marked as assets: they never run, and Instantiate clones them.
 		public bool isAsset
@@ -53,30 +52,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && _type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponents<T>() where T : class
-		{
-			List<T> l = new List<T>();
-			foreach (Component c in components) if (!c.destroyed && c is T) l.Add(c as T);
-			return l.ToArray();
-		}
-		public T GetComponentInChildren<T>() where T : class
-		{
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool _includeInactive) where T : class
-		{
-			List<T> l = new List<T>();
-			Collect(transform, l, _includeInactive);
-			return l.ToArray();
-		}
-		static void Collect<T>(Transform _t, List<T> _l, bool _inactive) where T : class
-		{
-			if (!_inactive && !_t.gameObject.activeInHierarchy) return;
-			_l.AddRange(_t.gameObject.GetComponents<T>());
-			foreach (Transform c in _t.children) Collect(c, _l, _inactive);
-		}
 		public T GetComponentInParent<T>() where T : class
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -94,9 +69,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public static GameObject Find(string _name)
 		{

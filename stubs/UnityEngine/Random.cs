@@ -8,6 +8,5 @@ namespace UnityEngine
 		public static void InitState(int _seed) { seed = _seed; }
 		public static int Range(int _min, int _max) { return _max <= _min ? _min : rnd.Next(_min, _max); }
 		public static float Range(float _min, float _max) { return _min + (float)rnd.NextDouble() * (_max - _min); }
-		public static float value { get { return (float)rnd.NextDouble(); } }
 	}
 }

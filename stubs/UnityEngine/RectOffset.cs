@@ -14,18 +14,5 @@ namespace UnityEngine
 		{
 			this.left = left; this.right = right; this.top = top; this.bottom = bottom;
 		}
-
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-
-		public Rect Add(Rect rect)
-		{
-			return new Rect(rect.x - left, rect.y - top, rect.width + left + right, rect.height + top + bottom);
-		}
-
-		public Rect Remove(Rect rect)
-		{
-			return new Rect(rect.x + left, rect.y + top, rect.width - left - right, rect.height - top - bottom);
-		}
 	}
 }

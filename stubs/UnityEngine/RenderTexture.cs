@@ -6,7 +6,7 @@ namespace UnityEngine
 		public int depth { get; set; }
 		public static RenderTexture active { get; set; }
 
-		public RenderTexture(int _width, int _height, int _depth) { m_Width = _width; m_Height = _height; depth = _depth; }
+		public RenderTexture(int _width, int _height, int _depth) { width = _width; height = _height; depth = _depth; }
 		public void Release() { if (active == this) active = null; }
 	}
 }

@@ -11,16 +11,13 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 
 		public Texture2D(int _width, int _height) : this(_width, _height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int _width, int _height, TextureFormat _format, bool _mipmap) { m_Width = _width; m_Height = _height; format = _format; }
-
-		public override int width { get { return m_Width; } set { m_Width = value; } }
-		public override int height { get { return m_Height; } set { m_Height = value; } }
+		public Texture2D(int _width, int _height, TextureFormat _format, bool _mipmap) { width = _width; height = _height; format = _format; }
 
 		public void ReadPixels(Rect _source, int _destX, int _destY) { }
 
 		public byte[] EncodeToPNG()
 		{
-			int w = Math.Max(1, m_Width), h = Math.Max(1, m_Height);
+			int w = Math.Max(1, width), h = Math.Max(1, height);
 			bool alpha = format != TextureFormat.RGB24;
 			int bpp = alpha ? 4 : 3;
 			var png = new MemoryStream();
