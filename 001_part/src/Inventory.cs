@@ -167,7 +167,7 @@ public class Inventory : ISavedata {
 			// The slot is the one the finger went down on, before it moved far enough to drag.
 			for (int i = 0; i < visibleItems.Count; i++) {
 				Rect r = new Rect(posBar.rectCurrent.x + rectsItem[i].x, posBar.rectCurrent.y + rectsItem[i].y, rectsItem[i].width, rectsItem[i].height);
-				if (!visibleItems[i].inUse && GuiScaling.IsFingerInScaledRect(_gesture.StartPosition, r)) {
+				if (GuiScaling.IsFingerInScaledRect(_gesture.StartPosition, r)) {
 					dragItem = visibleItems[i];
 					dragFinger = _gesture.Fingers[0].Index;
 					dragPos = _gesture.Position;
