@@ -138,7 +138,6 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException e)
 			{
-				if (e.InnerException is ExitException) throw e.InnerException;
 				Debug.LogError(_c.GetType().Name + "." + _name + ": " + e.InnerException);
 			}
 			return true;
@@ -314,8 +313,8 @@ namespace UnityEngine
 		#region Instantiate
 		internal static Object Instantiate(Object _original)
 		{
-			GameObject src = _original is GameObject ? (GameObject)_original : _original is Component ? ((Component)_original).owner : null;
-			if (src == null) return CloneData(_original);
+			// The game only instantiates prefabs (GameObjects).
+			GameObject src = (GameObject)_original;
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			GameObject copy = CloneHierarchy(src, null, map);
 			copy.name = src.name + "(Clone)";
@@ -326,15 +325,7 @@ namespace UnityEngine
 			foreach (var kv in map)
 				if (kv.Key is Component) ((Component)kv.Value).EngineCloned((Component)kv.Key);
 			if (sceneLoaded && copy.activeInHierarchy) ForHierarchy(copy, c => { if (Runs(c)) Wake(c); });
-			return _original is GameObject ? (Object)copy : (Object)map[_original];
-		}
-
-		static Object CloneData(Object _o)
-		{
-			Object c = (Object)Activator.CreateInstance(_o.GetType(), true);
-			foreach (FieldInfo f in Fields(_o.GetType(), typeof(Object))) f.SetValue(c, f.GetValue(_o));
-			c.name = _o.name + "(Clone)";
-			return c;
+			return copy;
 		}
 
 		static GameObject CloneHierarchy(GameObject _src, Transform _parent, Dictionary<object, object> _map)
@@ -406,7 +397,4 @@ namespace UnityEngine
 		}
 		#endregion
 	}
-
-	// Thrown to end the run from inside game code (not used by the game itself).
-	public class ExitException : Exception { }
 }
