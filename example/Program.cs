@@ -21,6 +21,8 @@ public static class Program
 			else script = _args[i];
 		}
 
+		// The device language (LANG) picks the texts only; the game writes and reads its numbers as the player does, invariant.
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Out = Console.Out;
 		Application.SetDataFolder(data);
 		UnityEngine.Random.InitState(seed);

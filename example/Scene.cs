@@ -97,7 +97,7 @@ public static class Scene
 
 		BuildHud();
 		BuildPrefabs(out GameObject van, out GameObject[] squirrels, out GameObject[] skunks, out GameObject[] marmots, out Dictionary<string, GameObject> decoPrefabs);
-		game.particleEffects = new[] { ParticleEffectPrefab("fx_hearts"), ParticleEffectPrefab("fx_stars") };
+		game.particleEffects = new[] { ParticleEffectPrefab("fx_hearts") };
 
 		// Progress, day and park
 		GameObject progressObj = Obj("Progress");
@@ -550,6 +550,7 @@ public static class Scene
 		anim.AddClip("feed", 1f, "OnActionFinished");
 		anim.AddClip("wrong_item", 1f, "OnActionFinished");
 		anim.AddClip("touch", 0.5f, "OnHappy");
+		anim.AddClip("touch", 0.5f, "StartParticleEffect", "fx_hearts");
 		return g;
 	}
 

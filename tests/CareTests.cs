@@ -42,17 +42,18 @@ public class CareTests
 		Assert.Contains("label \"Healthy\" style=stats_affliction_state", gui[3]);
 	}
 
-	// Job 7: in SkunkBox1 a click on the skunk plays its touch reaction; a drag over it is stroke mode with
+	// Job 7: in SkunkBox1 a click on the skunk plays its touch reaction with hearts; a drag over it is stroke mode with
 	// the stroke camera until the finger lifts; a click on the bed placed on the sleep spot sends it there.
 	[Fact]
 	public void TapStrokeAndDecoClickReachTheAnimal()
 	{
 		string output = Example.Run(Example.NewDataFolder(),
-			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 4\nfind Skunk(Clone)\nclick 512 420\nwait 2\ndrag 495 420 530 425 2\nwait 1\n" +
+			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 4\nfind Skunk(Clone)\nclick 512 420\nwait 0.7\nfind fx_hearts(Clone)\nwait 1.3\ndrag 495 420 530 425 2\nwait 1\n" +
 			"click 135 748\nwait 1\ndrag 400 713 680 350 2\nwait 1\nclick 680 350\nwait 4\nfind Skunk(Clone)\n",
 			"--no-tutorial", "--seed", "3");
 		string box = output.Substring(output.IndexOf("[find] Skunk(Clone) 512 420"));
 		Assert.Contains("[log] Action: tapAnimal", box);
+		Assert.Matches(@"\[find\] fx_hearts\(Clone\) -?\d+ \d+", box);
 		Assert.Contains("[log] CamState: stroke\n[log] Action: strokeAnimal\n[event] strokeAnimal animal=skunk\n[sound] xp\n[log] CamState: box\n", box);
 		Assert.Contains("[sound] drop_bed", box);
 		Assert.Contains("[log] Action: decoInteraction", box);

@@ -38,6 +38,8 @@ public class ProgressTests
 			"click 979 125\nwait 1\ngui\nclick 984 40\nwait 1\n" + claim, "--no-tutorial", "--seed", "1");
 		string[] parts = output.Split("style=achievements_coin");
 		Assert.Equal(4, parts.Length);
+		// Claiming the only claimable entry leaves nothing new: leaving the box plays no achievement sound.
+		Assert.DoesNotContain("[sound] achievement", parts[1].Substring(0, parts[1].IndexOf("[event] AnimalAdoption")));
 		Assert.Contains("label \"100\" style=achievements_money", parts[0]);
 		Assert.Contains("label \"Enter 1 boxes\" style=ach_claimed (212,209,600,80)", parts[0]);
 		Assert.Contains("button \"Let 1 animals be adopted\" style=ach_claim (212,209,600,80)", parts[1]);

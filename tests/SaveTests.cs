@@ -7,14 +7,14 @@ public class SaveTests
 {
 	// Job 2 and job 9: a new park with the special skunk; an achievement collected; the day ends at its
 	// end, the clock-out writes the encrypted savegame, the night takes its loss and the popup starts
-	// day 2; a second run loads what was saved.
+	// day 2; a second run, on a device with another language, loads what was saved.
 	[Fact]
 	public void FinishedDayIsSavedEncryptedAndLoadedBack()
 	{
 		string data = Example.NewDataFolder();
 		string first = Example.Run(data,
 			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\nclick 979 125\nwait 1\nclick 512 249\nwait 1\nclick 984 40\nwait 1\nclick 979 285\n" +
-			"wait 200\ngui\nwait 40\ngui\nclick 512 30\nwait 2\ngui\nclick 512 384\nwait 2\ngui\nclick 805 358\nwait 3\nclick 787 473\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
+			"wait 200\ngui\nwait 40\ngui\nclick 512 30\nwait 2\ngui\nclick 512 384\nwait 2\ngui\nclick 805 358\nwait 3\nclick 787 473\nwait 1\ngui\n", "--no-tutorial", "--seed", "3", "LANG=de_DE.UTF-8");
 		Assert.Contains("[log] skunk added to box SkunkBox1", first);
 		string[] day = first.Split("[log] SAVE!!!");
 		Assert.Equal(2, day.Length);

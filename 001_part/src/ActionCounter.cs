@@ -107,8 +107,8 @@ public class ActionCounter : IScrollableWindow
 		{
 			achievements[selectedAchievement].counts[selectedIndex].collected = true;
 			Tutorial.OnAction(ActionType.collectAchievement, AnimalType.none);
-			Progress.AddMoney(achievements[selectedAchievement].counts[selectedIndex].reward);
 			numNew -= 1;
+			Progress.AddMoney(achievements[selectedAchievement].counts[selectedIndex].reward);
 		}
 		
 		FocusManager.ReleaseFocus(this.gameObject);
