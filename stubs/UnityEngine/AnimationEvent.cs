@@ -11,9 +11,7 @@ namespace UnityEngine
 		public float floatParameter;
 		public string functionName = "";
 		public Object objectReferenceParameter;
-		public float time;
 
 		public AnimationEvent() { }
-		internal AnimationEvent Copy() { return (AnimationEvent)MemberwiseClone(); }
 	}
 }

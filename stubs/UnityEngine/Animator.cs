@@ -30,8 +30,6 @@ namespace UnityEngine
 		Dictionary<string, int> tickInts = new Dictionary<string, int>();
 		Dictionary<string, float> tickFloats = new Dictionary<string, float>();
 
-		public float speed = 1f;
-
 		// The host's table of placeholder clips (several per key allowed). A key is one or more conditions joined by '&':
 		//   "name"        the parameter was just set: a trigger fired, a bool went from false to true, an int or float changed;
 		//   "name=value"  the parameter now has that value (bool true/false, int, float), e.g. "action=3", "moving=false".
@@ -41,17 +39,12 @@ namespace UnityEngine
 		// is true). E.g. "moving=false&action=4": an animal stopped walking and its action is 4; setting action=4 and
 		// moving=true in the same frame schedules nothing.
 		// The key "entry" stands for the default state: it is reached at the animator's first tick.
-		// After seconds of game time (ticking only while the animator is enabled and its object active, times speed) the
+		// After seconds of game time (ticking only while the animator is enabled and its object active) the
 		// event is sent: gameObject.SendMessage(method, AnimationEvent, DontRequireReceiver). Pending events keep running
 		// when the parameter changes again; a new change schedules another.
-		public void AddClip(string _key, float _seconds, string _eventMethod, string _stringParameter = null, int _intParameter = 0)
+		public void AddClip(string _key, float _seconds, string _eventMethod, string _stringParameter = "")
 		{
-			AddClip(_key, _seconds, new AnimationEvent { functionName = _eventMethod, stringParameter = _stringParameter ?? "", intParameter = _intParameter });
-		}
-		// The same with a full event (floatParameter, objectReferenceParameter such as an AudioClip or a ParticleSystem).
-		public void AddClip(string _key, float _seconds, AnimationEvent _event)
-		{
-			clips.Add(new Clip { key = _key, seconds = _seconds, ev = _event });
+			clips.Add(new Clip { key = _key, seconds = _seconds, ev = new AnimationEvent { functionName = _eventMethod, stringParameter = _stringParameter } });
 		}
 
 		public bool GetBool(string _name) { return IsBoolTrue(_name) || triggers.Contains(_name); }
@@ -132,7 +125,7 @@ namespace UnityEngine
 			Schedule();
 			triggers.Clear();
 			if (pending.Count == 0) return;
-			float dt = Time.deltaTime * speed;
+			float dt = Time.deltaTime;
 			List<Pending> due = new List<Pending>();
 			foreach (Pending p in pending)
 			{
@@ -145,9 +138,7 @@ namespace UnityEngine
 			foreach (Pending p in due.OrderBy(x => x.left).ToList())
 			{
 				if (destroyed || gameObject == null || !enabled || !gameObject.activeInHierarchy) { pending.Add(p); continue; }
-				AnimationEvent ev = p.clip.ev.Copy();
-				ev.time = p.clip.seconds;
-				gameObject.SendMessage(ev.functionName, ev, SendMessageOptions.DontRequireReceiver);
+				gameObject.SendMessage(p.clip.ev.functionName, p.clip.ev, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
