@@ -24,7 +24,7 @@ public class CleanTests
 		Assert.Contains("[log] Action: sweepBox", parts[2]);
 		Assert.StartsWith("Hose 237 473", parts[3]);
 		Assert.Contains("[log] Action: cleanBox", parts[3]);
-		Assert.Contains("label \"food\" style=inventory_item", parts[3]);
+		Assert.Contains("texture \"\" style=item_food", parts[3]);
 		Assert.StartsWith("Hose not found", parts[4]);
 		Assert.StartsWith("Dirt1 not found", parts[5]);
 		Assert.StartsWith("Bucket not found", parts[6]);

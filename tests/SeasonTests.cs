@@ -10,7 +10,7 @@ public class SeasonTests
 	public void OnlyItemsOfTheActiveSeasonShow()
 	{
 		string output = Example.Run(Example.NewDataFolder(), "wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 4\nclick 135 748\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
-		Assert.Contains("label \"pumpkin\" style=inventory_item", output);
+		Assert.Contains("texture \"\" style=item_pumpkin", output);
 		Assert.DoesNotContain("easteregg", output);
 	}
 

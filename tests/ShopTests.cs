@@ -32,10 +32,10 @@ public class ShopTests
 		Assert.Contains("label \"20\" style=shop_money", gui[3]);
 		Assert.Equal(2, gui[3].Split("style=shop_bought").Length - 1);
 		Assert.Contains("[find] Fountain 198 273", gui[3]);
-		Assert.Contains("label \"toy\" style=inventory_item", gui[4]);
+		Assert.Contains("texture \"\" style=item_toy", gui[4]);
 
 		string second = Example.Run(data, "wait 4\nclick 512 384\nwait 2\nfind Fountain\nclick 805 358\nwait 4\nclick 135 748\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
 		Assert.Contains("[find] Fountain 512 338", second);
-		Assert.Contains("label \"toy\" style=inventory_item", second);
+		Assert.Contains("texture \"\" style=item_toy", second);
 	}
 }

@@ -13,7 +13,7 @@ public class StoreTests
 		string output = Example.Run(Example.NewDataFolder(),
 			"wait 4\nclick 512 384\nwait 2\nclick 512 237\nwait 2\ngui\nclick 512 524\nwait 1\ngui\nclick 772 224\n" +
 			"wait 30\nclick 60 185\nwait 10\nclick 772 174\nwait 3\n", "--no-tutorial", "--seed", "7");
-		Assert.Contains("[log] OnProductValidated: animal_marmot;$0.99", output);
+		Assert.Contains("[log] OnProductValidated: animal_marmot\n", output);
 		string[] buy = output.Split("[log] purchasement not successful: animal_marmot");
 		Assert.Equal(2, buy.Length);
 		foreach (string part in buy)

@@ -31,11 +31,8 @@ public class FlyingXP : MonoBehaviour
 
 	void OnGUI()
 	{
-		if (style == null)
-			return;
-
 		GuiScaling.SetScaling(true);
-		float t = time > 0f ? Mathf.Clamp01(counter / time) : 1f;
+		float t = Mathf.Clamp01(counter / time);
 		GUI.color = new Color(1f, 1f, 1f, 1f - t);
 		GUI.Label(new Rect(pos.x - 0.5f * style.fixedWidth, pos.y - way * t - 0.5f * style.fixedHeight, style.fixedWidth, style.fixedHeight), text, style);
 		GUI.color = Color.white;

@@ -41,7 +41,6 @@ public class HUDFPS : MonoBehaviour {
 			color = (fps >= 29) ? Color.green : ((fps > 19) ? Color.yellow : Color.red);
 			accum = 0.0F;
 			frames = 0;
-			
 		}
 	}
 	

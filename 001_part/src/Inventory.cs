@@ -128,8 +128,6 @@ public class Inventory : ISavedata {
 	}
 
 	void DrawItem(Rect _rect, ItemData _item) {
-		// The id is the slot's text, so an item without art still shows what it is.
-		GUI.Label(_rect, _item.id, styleItem);
 		if (_item.sprite != null && _item.sprite.texture != null) {
 			GUI.DrawTexture(_rect, _item.sprite.texture);
 		}

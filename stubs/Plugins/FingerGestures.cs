@@ -35,8 +35,6 @@ public class DragGesture : Gesture
 public class SwipeGesture : Gesture
 {
 	public FingerGestures.SwipeDirection Direction;
-	public Vector2 Move;
-	public float Velocity;
 }
 
 public class PinchGesture : Gesture
@@ -160,8 +158,6 @@ public class SwipeRecognizer : MouseGestureRecognizer<SwipeGesture>
 			return;
 		gesture.StartPosition = startPos;
 		gesture.Position = _pos;
-		gesture.Move = move;
-		gesture.Velocity = velocity;
 		Raise();
 	}
 }

@@ -22,12 +22,12 @@ namespace com.brinoza.tools
 
 		public void setPublicKey(string _key) { }
 
-		// "id1;id2;..." -> one OnProductValidated "id;price" for each
+		// "id1;id2;..." -> one OnProductValidated with the id for each
 		public void validateProducts(string _productIds)
 		{
 			foreach (string id in _productIds.Split(';'))
 				if (id.Length > 0)
-					Send("OnProductValidated", id + ";" + BillingTestAccess.Price);
+					Send("OnProductValidated", id);
 		}
 
 		public bool purchaseItem(string _productId, string _payload)
@@ -59,7 +59,6 @@ namespace UbiBI.PlugIn.Billing
 	// The store account behind the billing stand-in: which products a test has paid for and which were bought.
 	public static class BillingTestAccess
 	{
-		public const string Price = "$0.99";
 		static readonly HashSet<string> paid = new HashSet<string>();
 		static readonly List<string> owned = new List<string>();
 

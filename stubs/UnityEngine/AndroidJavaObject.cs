@@ -23,8 +23,8 @@ namespace UnityEngine
 		}
 		internal AndroidJavaObject(Type _type, object _instance) { type = _type; instance = _instance; }
 
-		public void Call(string _method, params object[] _args) { CallMethod(_method, false, _args); }
-		public T Call<T>(string _method, params object[] _args) { return Convert<T>(CallMethod(_method, false, _args)); }
+		public void Call(string _method, params object[] _args) { CallMethod(_method, _args); }
+		public T Call<T>(string _method, params object[] _args) { return Convert<T>(CallMethod(_method, _args)); }
 
 		// A static field or property of the class.
 		public T GetStatic<T>(string _field)
@@ -38,14 +38,13 @@ namespace UnityEngine
 
 		public void Dispose() { }
 
-		object CallMethod(string _method, bool _static, object[] _args)
+		object CallMethod(string _method, object[] _args)
 		{
 			object[] args = Unwrap(_args);
-			BindingFlags flags = _static ? staticAll : instanceAll;
-			MethodInfo m = (MethodInfo)Fit(Array.FindAll(type.GetMethods(flags), x => x.Name == _method), args);
+			MethodInfo m = (MethodInfo)Fit(Array.FindAll(type.GetMethods(instanceAll), x => x.Name == _method), args);
 			if (m == null) throw new MissingMethodException("AndroidJavaObject: no method " + type.FullName + "." + _method + " fits " + args.Length + " argument(s)");
-			if (!_static && instance == null) throw new InvalidOperationException("AndroidJavaObject: " + type.FullName + "." + _method + " needs an instance");
-			return Invoke(m, _static ? null : instance, args);
+			if (instance == null) throw new InvalidOperationException("AndroidJavaObject: " + type.FullName + "." + _method + " needs an instance");
+			return Invoke(m, instance, args);
 		}
 
 		static object Invoke(MethodBase _m, object _target, object[] _args)

@@ -133,8 +133,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			try
 			{
-				object r = m.Invoke(_c, m.GetParameters().Length == 0 ? null : new[] { _arg });
-				if (r is IEnumerator && (_name == "Start")) StartCoroutine((MonoBehaviour)_c, (IEnumerator)r);
+				m.Invoke(_c, m.GetParameters().Length == 0 ? null : new[] { _arg });
 			}
 			catch (TargetInvocationException e)
 			{
@@ -243,12 +242,6 @@ namespace UnityEngine
 			if (!more) { _co.done = true; return; }
 			object y = _co.routine.Current;
 			if (y is WaitForSeconds) _co.waitUntil = Time.time + ((WaitForSeconds)y).seconds;
-			else if (y is IEnumerator) _co.routine = Chain((IEnumerator)y, _co.routine);
-		}
-		static IEnumerator Chain(IEnumerator _inner, IEnumerator _outer)
-		{
-			while (_inner.MoveNext()) yield return _inner.Current;
-			while (_outer.MoveNext()) yield return _outer.Current;
 		}
 		static void RunCoroutines()
 		{
@@ -256,7 +249,6 @@ namespace UnityEngine
 			{
 				if (co.owner.destroyed || !co.owner.owner.activeInHierarchy) { co.done = true; continue; }
 				if (Time.time + 1e-4f < co.waitUntil) continue;
-				if (co.routine.Current is Coroutine && !((Coroutine)co.routine.Current).done) continue;
 				co.waitUntil = 0;
 				Step(co);
 			}

@@ -38,18 +38,15 @@ namespace UnityEngine
 
 		public static IReadOnlyList<Drawn> lastFrame { get; private set; } = new List<Drawn>();
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static int depth { get; set; }
-		public static bool enabled { get; set; } = true;
 		public static Matrix4x4 matrix { get { return currentMatrix; } set { currentMatrix = value; } }
 		public static GUISkin skin { get { return currentSkin; } set { currentSkin = value ?? defaultSkin; } }
 
 		internal static void BeginFrame()
 		{
 			currentMatrix = Matrix4x4.identity;
-			color = backgroundColor = contentColor = Color.white;
-			depth = 0; enabled = true; currentSkin = defaultSkin;
+			color = Color.white;
+			depth = 0; currentSkin = defaultSkin;
 			groups.Clear(); offset = Vector2.zero; clip = null;
 			current = new List<Drawn>();
 			clickConsumed = false;
@@ -79,7 +76,7 @@ namespace UnityEngine
 		}
 		static bool Clicked(Rect _screen)
 		{
-			if (clickConsumed || !enabled || !Input.GetMouseButtonUp(0)) return false;
+			if (clickConsumed || !Input.GetMouseButtonUp(0)) return false;
 			if (!Inside(_screen, TopLeft(Input.mousePosition)) || !Inside(_screen, TopLeft(Input.pressPosition))) return false;
 			clickConsumed = true;
 			return true;
@@ -117,7 +114,7 @@ namespace UnityEngine
 		public static float HorizontalSlider(Rect _r, float _value, float _left, float _right, GUIStyle _slider, GUIStyle _thumb)
 		{
 			Rect s = ToScreen(_r);
-			if (enabled && Input.GetMouseButton(0) && s.width > 0 && Inside(s, TopLeft(Input.pressPosition)))
+			if (Input.GetMouseButton(0) && s.width > 0 && Inside(s, TopLeft(Input.pressPosition)))
 				_value = _left + (_right - _left) * Mathf.Clamp01((Input.mousePosition.x - s.x) / s.width);
 			current.Add(new Drawn("slider", (_slider ?? GUIStyle.none).name, _value.ToString("0.###", CultureInfo.InvariantCulture), s, color));
 			return _value;

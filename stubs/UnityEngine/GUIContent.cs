@@ -9,6 +9,5 @@ namespace UnityEngine
 		public static GUIContent none { get; } = new GUIContent();
 
 		public GUIContent() { }
-		public GUIContent(string _text) { text = _text; }
 	}
 }

@@ -21,9 +21,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int _b) { return Valid(_b) && buttonsDown[_b]; }
 		public static bool GetMouseButtonUp(int _b) { return Valid(_b) && buttonsUp[_b]; }
 
-		static int MouseOf(KeyCode _k) { return _k >= KeyCode.Mouse0 && _k <= KeyCode.Mouse2 ? _k - KeyCode.Mouse0 : -1; }
-		public static bool GetKey(KeyCode _k) { int m = MouseOf(_k); return m >= 0 ? buttons[m] : keys.Contains(_k); }
-		public static bool GetKeyDown(KeyCode _k) { int m = MouseOf(_k); return m >= 0 ? buttonsDown[m] : keysDown.Contains(_k); }
+		public static bool GetKey(KeyCode _k) { return keys.Contains(_k); }
+		public static bool GetKeyDown(KeyCode _k) { return keysDown.Contains(_k); }
 
 		public static void SetMousePosition(Vector2 _pixelsYUp) { mouse = new Vector3(_pixelsYUp.x, _pixelsYUp.y, 0f); }
 		public static void SetMouseButton(int _button, bool _down)
@@ -35,8 +34,6 @@ namespace UnityEngine
 		}
 		public static void SetKey(KeyCode _key, bool _down)
 		{
-			int m = MouseOf(_key);
-			if (m >= 0) { SetMouseButton(m, _down); return; }
 			if (_down ? !keys.Add(_key) : !keys.Remove(_key)) return;
 			if (_down) keysDown.Add(_key);
 		}

@@ -1,10 +1,9 @@
-// Stand-in for Unity's engine: a material (a colour and a texture; nothing is drawn). Written for this project's callers; not Unity's code.
+// Stand-in for Unity's engine: a material (a colour; nothing is drawn). Written for this project's callers; not Unity's code.
 namespace UnityEngine
 {
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 
 		public Material() { }
 		public Material(Material _source)
@@ -12,7 +11,6 @@ namespace UnityEngine
 			if (_source == null) return;
 			name = _source.name;
 			color = _source.color;
-			mainTexture = _source.mainTexture;
 		}
 	}
 }

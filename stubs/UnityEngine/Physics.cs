@@ -15,27 +15,23 @@ namespace UnityEngine
 			{
 				if (!box.enabled || !box.gameObject.activeInHierarchy || (_layerMask & (1 << box.gameObject.layer)) == 0) continue;
 				float t;
-				Vector3 n;
-				if (!HitBox(box, _ray, out t, out n) || t > best) continue;
+				if (!HitBox(box, _ray, out t) || t > best) continue;
 				best = t;
 				found = true;
-				_hit = new RaycastHit { point = _ray.GetPoint(t), normal = n, distance = t, collider = box };
+				_hit = new RaycastHit { collider = box };
 			}
 			return found;
 		}
 
 		// Slab test in the box's local space; the ray parameter stays the world distance (the local direction keeps the scale).
-		static bool HitBox(BoxCollider _box, Ray _ray, out float _t, out Vector3 _normal)
+		static bool HitBox(BoxCollider _box, Ray _ray, out float _t)
 		{
 			Transform tr = _box.transform;
 			Vector3 o = tr.InverseTransformPoint(_ray.origin);
 			Vector3 d = tr.InverseTransformPoint(_ray.origin + _ray.direction) - o;
 			Vector3 min = _box.center - _box.size * 0.5f, max = _box.center + _box.size * 0.5f;
 			float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;
-			int axis = -1;
-			float sign = 0f;
 			_t = 0f;
-			_normal = Vector3.zero;
 			for (int i = 0; i < 3; i++)
 			{
 				float lo = Math.Min(min[i], max[i]), hi = Math.Max(min[i], max[i]);
@@ -45,17 +41,13 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (lo - o[i]) / d[i], t2 = (hi - o[i]) / d[i];
-				float s = -1f;
-				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; s = 1f; }
-				if (t1 > tNear) { tNear = t1; axis = i; sign = s; }
+				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
+				if (t1 > tNear) tNear = t1;
 				if (t2 < tFar) tFar = t2;
 				if (tNear > tFar) return false;
 			}
-			if (axis < 0 || tNear < 0f) return false;
-			Vector3 ln = Vector3.zero;
-			ln[axis] = sign;
+			if (tNear < 0f) return false;
 			_t = tNear;
-			_normal = tr.TransformDirection(ln).normalized;
 			return true;
 		}
 	}

@@ -3,10 +3,9 @@ namespace UnityEngine
 {
 	public class RenderTexture : Texture
 	{
-		public int depth { get; set; }
 		public static RenderTexture active { get; set; }
 
-		public RenderTexture(int _width, int _height, int _depth) { width = _width; height = _height; depth = _depth; }
+		public RenderTexture(int _width, int _height, int _depth) { width = _width; height = _height; }
 		public void Release() { if (active == this) active = null; }
 	}
 }

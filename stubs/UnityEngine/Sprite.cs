@@ -4,12 +4,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D _texture, Rect _rect, Vector2 _pivot)
 		{
-			return new Sprite { texture = _texture, rect = _rect, pivot = _pivot, name = _texture != null ? _texture.name : "" };
+			return new Sprite { texture = _texture, name = _texture != null ? _texture.name : "" };
 		}
 	}
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		public const float step = 1f / 30f;
 		public static float deltaTime { get { return step * timeScale; } }
-		public static float fixedDeltaTime { get { return step; } set { } }
+		public static float fixedDeltaTime { get { return step; } }
 		public static float timeScale = 1f;
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }

@@ -1,10 +1,9 @@
 // Stand-in for Unity's engine: position, rotation, scale and the parent/child hierarchy. Written for this project's callers; not Unity's code.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal List<Transform> children = new List<Transform>();
@@ -14,7 +13,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public bool IsChildOf(Transform _parent) { return this == _parent || (parentT != null && parentT.IsChildOf(_parent)); }
 		public void SetParent(Transform _parent, bool _worldPositionStays)
@@ -65,7 +63,6 @@ namespace UnityEngine
 			p = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
 		}
-		public Vector3 TransformDirection(Vector3 _d) { return rotation * _d; }
 
 		public void LookAt(Transform _target) { LookAt(_target.position); }
 		public void LookAt(Vector3 _worldPosition)
