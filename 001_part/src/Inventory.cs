@@ -250,9 +250,6 @@ public class Inventory : ISavedata {
 	/// Rebuilds the bar from the current tab and the entered box.
 	/// </summary>
 	public static void Reload() {
-		if (instance == null || instance.styleItem == null) {
-			return;
-		}
 		AnimalBox box = ParkManager.actAnimalBox;
 		instance.visibleItems.Clear();
 		instance.rectsItem.Clear();
@@ -292,9 +289,6 @@ public class Inventory : ISavedata {
 	/// Switches the tab without reporting an action (for the tutorial).
 	/// </summary>
 	public static void SetTab(ItemTab _tab) {
-		if (instance == null) {
-			return;
-		}
 		instance.tab = _tab;
 		Reload();
 	}
@@ -303,9 +297,6 @@ public class Inventory : ISavedata {
 	/// Marks the item with this id; null or empty clears the mark.
 	/// </summary>
 	public static void Highlight(string _id) {
-		if (instance == null) {
-			return;
-		}
 		for (int i = 0; i < instance.items.Count; i++) {
 			instance.items[i].highlight = !string.IsNullOrEmpty(_id) && instance.items[i].id == _id;
 		}

@@ -146,7 +146,7 @@ public class Tutorial : ISavedata {
 	}
 
 	void StartTransporter(int _index) {
-		if( AnimalData.instance.specialAnimals == null || AnimalData.instance.specialAnimals.Length <= _index ) {
+		if( AnimalData.instance.specialAnimals.Length <= _index ) {
 			Debug.LogError("Tutorial: no special animal " + _index);
 			return;
 		}
@@ -270,14 +270,14 @@ public class Tutorial : ISavedata {
 		// Version 0 or empty data is a new game: the tutorial starts at its first step.
 		if (_version == 0 || string.IsNullOrEmpty(_in)) {
 			actStep = 0;
-			finished = steps == null || steps.Count == 0;
+			finished = steps.Count == 0;
 		} else switch (_version) {
 			case '1':
 			default: {
 				var _splitData = _in.Split('|');
 
 				actStep = Convert.ToInt32( _splitData[0] );
-				finished = (_splitData.Length > 1 && _splitData[1] == "1") || steps == null || actStep < 0 || actStep >= steps.Count;
+				finished = (_splitData.Length > 1 && _splitData[1] == "1") || actStep < 0 || actStep >= steps.Count;
 				break;
 			}
 		}
