@@ -181,12 +181,13 @@ public static class Scene
 		season.overrideDate = new GameTime { year = 2013, month = 10, day = 31 };
 		season.useOverrideDate = true;
 
-		Obj("DropZoneManager").AddComponent<DropZoneManager>();
+		// The zones come before their manager: Unity does not order Start across objects.
 		Obj("DropZoneA", null, new Vector3(-5, 0, -12)).AddComponent<DropZone>().id = "meadow";
 		GameObject zoneB = Obj("DropZoneB", null, new Vector3(6, 0, -12));
 		zoneB.transform.localScale = new Vector3(0.5f, 1, 0.5f);
 		zoneB.transform.rotation = Quaternion.Euler(0, 30, 0);
 		zoneB.AddComponent<DropZone>().id = "pond";
+		Obj("DropZoneManager").AddComponent<DropZoneManager>();
 
 		Facebook fb = Obj("Facebook").AddComponent<Facebook>();
 		fb.urlApp = "fb://page/animalpark";

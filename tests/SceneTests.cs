@@ -78,12 +78,43 @@ public class SceneTests
 		StringWriter output = SceneFixture.Capture();
 		Assert.Equal(Vector3.zero, DropZoneManager.GetDropPosition("lake"));
 		Assert.Contains("[error] GetDropPosition: DropZone \"lake\" not found!", output.ToString());
+
+		// A newly loaded scene brings its own manager, which gives way to the kept one, and its own zone:
+		// drops land in that zone only.
+		new GameObject("DropZoneManager 2").AddComponent<DropZoneManager>();
+		GameObject field = new GameObject("DropZoneC");
+		field.transform.position = new Vector3(0, 0, 30);
+		field.AddComponent<DropZone>().id = "field";
+		Engine.Frame();
+		Assert.Null(GameObject.Find("DropZoneManager 2"));
+		for (int i = 0; i < 20; i++)
+			Assert.True(Inside(DropZoneManager.GetDropPosition(), field.transform.position, 10, 0));
 	}
 
 	static bool Inside(Vector3 _p, Vector3 _centre, float _size, float _angle)
 	{
 		Vector3 local = Quaternion.Inverse(Quaternion.Euler(0, _angle, 0)) * (_p - _centre);
 		return Mathf.Abs(local.x) <= _size / 2 && Mathf.Abs(local.z) <= _size / 2 && local.y == 0;
+	}
+
+	// Job 4's animals: a prefab without a drag particle system is created; its Awake hands OnItemDrag no item.
+	[Fact]
+	public void AnimalWithoutDragParticlesIsCreated()
+	{
+		Animal prefab = AnimalData.GetVariations(AnimalType.squirrel)[0].GetComponent<Animal>();
+		ParticleSystem particles = prefab.particleOnItemDrag;
+		prefab.particleOnItemDrag = null;
+		try
+		{
+			Animal animal = Object.Instantiate(prefab.gameObject).GetComponent<Animal>();
+			Assert.False(animal.itemBox.enabled);
+			animal.gameObject.SetActive(false);
+			Object.Destroy(animal.gameObject);
+		}
+		finally
+		{
+			prefab.particleOnItemDrag = particles;
+		}
 	}
 
 	// Job 23: Show opens the browser link.

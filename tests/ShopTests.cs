@@ -5,7 +5,7 @@ public class ShopTests
 	// Job 12: with the 100 gold of "Enter 1 boxes", the shop's park tab shows the statue locked until level 3
 	// and the marmot tab disabled; the fountain goes through the confirm popup, the toy is cancelled once and
 	// then bought; the banner opens its link. The fountain stands in the park, the toy is in the box's bar,
-	// and both are still there in the next run.
+	// and both are still there in the next run. A tab change closes an open confirmation.
 	[Fact]
 	public void BoughtDecosAppearInParkAndInventory()
 	{
@@ -37,5 +37,13 @@ public class ShopTests
 		string second = Example.Run(data, "wait 4\nclick 512 384\nwait 2\nfind Fountain\nclick 805 358\nwait 4\nclick 135 748\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
 		Assert.Contains("[find] Fountain 512 338", second);
 		Assert.Contains("texture \"\" style=item_toy", second);
+
+		// Another tab clicked while the fountain's confirmation is open closes it: the squirrel tab's item is not offered.
+		string tab = Example.Run(Example.NewDataFolder(),
+			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\nclick 979 125\nwait 1\nclick 512 249\nwait 1\nclick 984 40\nwait 1\nclick 979 285\nwait 3\n" +
+			"click 979 45\nwait 2\nclick 362 429\nwait 1\nclick 50 384\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
+		string[] shown = tab.Split("[gui] group \"\" style=progress_bg");
+		Assert.Contains("texture \"\" style=tab_squirrel_h", shown[^1]);
+		Assert.DoesNotContain("confirm_wnd", shown[^1]);
 	}
 }

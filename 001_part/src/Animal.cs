@@ -479,7 +479,8 @@ public class Animal : MonoBehaviour
 	{
 		if (_item == null)
 		{
-			particleOnItemDrag.enableEmission = false;
+			if (particleOnItemDrag != null)
+				particleOnItemDrag.enableEmission = false;
 			itemBox.enabled = false;
 			return;
 		}
@@ -496,7 +497,8 @@ public class Animal : MonoBehaviour
 			itemBox.enabled = true;
 			break;
 		default:
-			particleOnItemDrag.enableEmission = false;
+			if (particleOnItemDrag != null)
+				particleOnItemDrag.enableEmission = false;
 			itemBox.enabled = false;
 			break;
 		}

@@ -236,10 +236,11 @@ public class DecoShop  : IScrollableWindow {
 
 	public void OnGetFocus() {
 
-		// A tab change takes priority and resets scroll state; any pending item or confirm action
-		// waits for a later focus.
+		// A tab change takes priority, resets scroll state and closes an open purchase confirmation;
+		// any pending banner action waits for a later focus.
 		if( selectedTab != newTab ) {
 			selectedTab = newTab;
+			selectedItem = -1;
 			rectGroup = instance.categories[selectedTab].rectItemGroup;
 			delta = 0;
 			scrolling = 0;

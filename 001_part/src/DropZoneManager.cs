@@ -28,14 +28,17 @@ public class DropZoneManager : MonoBehaviour {
 
 	public static bool hideZones { get; protected set; }
 
-	void Start () {
+	void Awake () {
 		hideZones = true;
-		// Only the first manager survives scene loads; duplicates destroy themselves.
+		// Only the first manager survives scene loads; a duplicate comes with a newly loaded scene,
+		// so it drops the old scene's zones before its zones register in their Start, then destroys itself.
 		if(instance == null) {
 			instance = this;
 			DontDestroyOnLoad(gameObject);
 		}
 		else {
+			instance.dropzones.Clear();
+			instance.randMax = 0;
 			Destroy(gameObject);
 		}
 	}
