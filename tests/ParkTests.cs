@@ -77,7 +77,7 @@ public class ParkTests
 	public void AdoptionRequestDeniedThenAccepted()
 	{
 		string output = Example.Run(Example.NewDataFolder(), play + "wait 30\ngui\nclick 60 265\nwait 3\ngui\nclick 652 524\nwait 1\ngui\nfind Skunk(Clone)\n" +
-			"key Escape\nwait 30\nclick 60 265\nwait 3\nclick 372 524\nwait 1\ngui\nwait 4\nfind Skunk(Clone)\nfind SkunkBox1_Dirt1\n", "--no-tutorial", "--seed", "1");
+			"key Escape\nwait 30\nclick 60 265\nwait 3\nclick 372 524\nwait 1\ngui\nwait 4\nfind Skunk(Clone)\nfind SkunkBox1_Dirt1\n", "--no-tutorial", "--seed", "6");
 		string[] t = Trace(output, "[find]", "[sound] zoo", "btn_zoo", "adoption_text", "Action: enterBox", "Action: leaveBox", "Action: adoptionDenied", "style=money", "xp_star");
 		Assert.Equal(new[] {
 			"[sound] zoo", "[gui] label \"0\" style=money (210,15,90,20)", "[gui] button \"\" style=btn_zoo (10,230,100,70)",

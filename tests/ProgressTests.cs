@@ -35,7 +35,7 @@ public class ProgressTests
 		string claim = "click 979 125\nwait 1\nclick 512 249\nwait 1\nclick 512 249\nwait 1\ngui\nclick 984 40\nwait 1\n";
 		string output = Example.Run(Example.NewDataFolder(),
 			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\n" + claim + "click 979 285\nwait 22\nclick 60 265\nwait 3\nclick 372 524\nwait 1\n" +
-			"click 979 125\nwait 1\ngui\nclick 984 40\nwait 1\n" + claim, "--no-tutorial", "--seed", "1");
+			"click 979 125\nwait 1\ngui\nclick 984 40\nwait 1\n" + claim, "--no-tutorial", "--seed", "2");
 		string[] parts = output.Split("style=achievements_coin");
 		Assert.Equal(4, parts.Length);
 		// Claiming the only claimable entry leaves nothing new: leaving the box plays no achievement sound.

@@ -48,7 +48,7 @@ public class SaveTests
 		string output = Example.Run(Example.NewDataFolder(),
 			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 4\nclick 135 748\nwait 1\ndrag 220 713 370 282 2\ndrag 310 713 465 282 2\n" +
 			"click 135 678\nwait 1\ndrag 220 713 370 282 2\nwait 1\ngui\nwait 10\nclick 60 265\nwait 3\nclick 652 524\nwait 2\ndrag 310 713 465 282 2\nwait 1\ngui\n",
-			"--no-tutorial", "--seed", "3");
+			"--no-tutorial", "--seed", "2");
 		string[] parts = output.Split("[log] Action: adoptionDenied");
 		Assert.Contains("[log] Action: giveFood", parts[0]);
 		Assert.DoesNotContain("style=btn_clockout", parts[0]);

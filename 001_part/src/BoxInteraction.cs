@@ -139,8 +139,8 @@ public class BoxInteraction : MonoBehaviour {
 
 		if (dragMode == BoxDragMode.spade || dragMode == BoxDragMode.spadeFull) {
 			// GUI space has y pointing down and is scaled, so the touch y is flipped and divided
-			// by the factor. The texture width is also used for the vertical offset.
-			Rect rect = new Rect(dragPos.x / GuiScaling.factor - 0.5f * texSpadeFull.width, GuiScaling.scaledHeight - dragPos.y / GuiScaling.factor - 0.5f * texSpadeFull.width, texSpadeFull.width, texSpadeFull.height);
+			// by the factor.
+			Rect rect = new Rect(dragPos.x / GuiScaling.factor - 0.5f * texSpadeFull.width, GuiScaling.scaledHeight - dragPos.y / GuiScaling.factor - 0.5f * texSpadeFull.height, texSpadeFull.width, texSpadeFull.height);
 			GUI.DrawTexture(rect, dragMode == BoxDragMode.spade ? styleBtnSpade.normal.background : texSpadeFull);
 		}
 

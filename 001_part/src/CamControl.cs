@@ -105,12 +105,11 @@ public class CamControl : MonoBehaviour
 		    
 				Vector3 p = transform.position;
 				// Scales the drag delta by the frame time it was measured in, e.g. measured at
-				// 0.02s and applied at 0.04s gives 0.5. It is applied to z only, while x is only
-				// clamped.
+				// 0.02s and applied at 0.04s gives 0.5. It is applied to x and z.
 				float speedAdjust = deltaBaseTime / Time.deltaTime;		// compensate for different framerates
 				// The per-frame step is clamped to speedMax*deltaTime, e.g. 50*0.02 = 1 unit per
 				// frame, before the rect clamp.
-				Vector3 oldPos = new Vector3(	transform.position.x + Mathf.Clamp( delta.x, -speedMax.x*Time.deltaTime, speedMax.x*Time.deltaTime ),
+				Vector3 oldPos = new Vector3(	transform.position.x + Mathf.Clamp( delta.x*speedAdjust, -speedMax.x*Time.deltaTime, speedMax.x*Time.deltaTime ),
 									  			transform.position.y, 
 									 			transform.position.z + Mathf.Clamp( delta.y*speedAdjust, -speedMax.y*Time.deltaTime, speedMax.y*Time.deltaTime ) );
 		    
@@ -246,7 +245,7 @@ public class CamControl : MonoBehaviour
 				}
 			}
 		    
-			if( Input.GetKeyDown(KeyCode.LeftControl) )		// pinch simulation with control key
+			if( Input.GetKey(KeyCode.LeftControl) )		// pinch simulation with control key
 				OnPinch( _gesture.DeltaMove.magnitude );
 		}
 		// done

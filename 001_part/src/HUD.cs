@@ -185,8 +185,9 @@ public class HUD : MonoBehaviour
 			}
 			else if (ParkManager.actAnimalBox != null)
 			{
-				// With the back button locked by the tutorial, Escape leaves the box but stays in
-				// game. With it unlocked, Escape also returns to the start state.
+				// With the back button locked by the tutorial, Escape returns to the start state (the
+				// tutorial puts the player back into its box on resume). With it unlocked, Escape
+				// leaves the box as the back button does.
 				if (!Tutorial.IsBackButtonActive())
 				{
 					ParkManager.OnLeaveBox();
@@ -337,10 +338,10 @@ public class HUD : MonoBehaviour
 			{
 				GUI.BeginGroup(posProgress.rectCurrent, styleProgressBG);
 				GUI.Label(rectProgressBar, GUIContent.none, styleProgress);
-				// The bar is revealed by a clipping group whose width is the texture width times
+				// The bar is revealed by a clipping group whose width is the bar's width times
 				// visibleXp, so visibleXp is expected to be in 0..1. The full texture is drawn
 				// inside it and cut off at that width.
-				GUI.BeginGroup(new Rect(rectProgressBar.x, rectProgressBar.y, texProgressBar.width * Progress.visibleXp, texProgressBar.height));
+				GUI.BeginGroup(new Rect(rectProgressBar.x, rectProgressBar.y, rectProgressBar.width * Progress.visibleXp, texProgressBar.height));
 				GUI.DrawTexture(new Rect(0, 0, rectProgressBar.width, rectProgressBar.height), texProgressBar);
 				GUI.EndGroup();
 				GUI.Label(rectMoney, Progress.money.ToString(), styleMoney); 
@@ -492,7 +493,7 @@ public class HUD : MonoBehaviour
 				// sun sits at the top, sunMoveScaling.y above the center.
 				float sunX = sunMoveCenter.x + rectTimeBG.x - sunMoveScaling.x * Mathf.Cos(DayManager.GetRelDayTime() * Mathf.PI);
 				float sunY = sunMoveCenter.y + rectTimeBG.y - sunMoveScaling.y * Mathf.Sin(DayManager.GetRelDayTime() * Mathf.PI);
-				GUI.DrawTexture(new Rect(sunX - 0.5f * texSun.width, sunY - 0.5f * texSun.width, texSun.width, texSun.height), texSun);
+				GUI.DrawTexture(new Rect(sunX - 0.5f * texSun.width, sunY - 0.5f * texSun.height, texSun.width, texSun.height), texSun);
 
 				if (DayManager.ReadyToFinish())
 				{
@@ -649,7 +650,7 @@ public class HUD : MonoBehaviour
 					// No
 					if (Tutorial.isActive)
 					{
-						GUI.color = new Color(1, 1, 10, 0.5f);
+						GUI.color = new Color(1, 1, 1, 0.5f);
 						GUI.Label(styleSheet.styles[3].rect, GUIContent.none, styleSheet.styles[3].style);
 						GUI.color = Color.white;
 					}
@@ -1105,16 +1106,16 @@ public class HUD : MonoBehaviour
 		{
 			if (instance.activPopups[0].type == PopupType.animalStats)
 			{
+				// The animal type comes from the selected box, or from the new animal when no box
+				// is selected; it is taken before the accommodation, which clears the new animal.
+				AnimalType statsType = ParkManager.actAnimalBox != null ? ParkManager.actAnimalBox.animalType : ParkManager.newAnimal.animalType;
 				// When no box is selected, the stats popup was showing the newly delivered animal.
 				// Closing it accepts the accommodation.
 				if (ParkManager.actAnimalBox == null)
 				{
 					ParkManager.OnAccommodationAccepted(true);
 				}
-				// The animal type comes from the selected box, or from the new animal when no box
-				// is selected.
-				Tutorial.OnAction(ActionType.closeAnimalStats, 
-				                  ParkManager.actAnimalBox != null ? ParkManager.actAnimalBox.animalType : ParkManager.newAnimal.animalType);
+				Tutorial.OnAction(ActionType.closeAnimalStats, statsType);
 				instance.activPopups[0].pos.SetOnOff(false);
 			}
 			else if (instance.activPopups[0].type == PopupType.adoption)

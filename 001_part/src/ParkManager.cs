@@ -214,11 +214,11 @@ public class ParkManager : ISavedata
             // The pick range is widened by the streak counters, which are reset to zero whenever
             // the other event type starts.
             int rnd = Random.Range(0, (numOcuppiedBoxes + numUnoccupiedBoxes + numTransportersSinceLastRequest + numRequestsSinceLastTransporter));
-            // Values at or above numUnoccupiedBoxes + numRequestsSinceLastTransporter start a
+            // Values at or above numOcuppiedBoxes + numTransportersSinceLastRequest start a
             // transporter; lower values start a request. Example: 3 free, 2 adoptable, 1
             // transporter since the last request and 0 requests since the last transporter give a
             // range of 0..5, where 0..2 start a request and 3..5 start a transporter.
-            if (rnd >= numUnoccupiedBoxes + numRequestsSinceLastTransporter)
+            if (rnd >= numOcuppiedBoxes + numTransportersSinceLastRequest)
                 instance.StartTransporter(numUnoccupiedBoxes);
             else
                 instance.StartRequest(numOcuppiedBoxes);
@@ -517,17 +517,17 @@ public class ParkManager : ISavedata
         if (transporter != null)
             transporter.Leave();
 
-        // If newAnimal is null the van still leaves, and false tells the caller that nothing was
-        // housed.
+        // If newAnimal is null, or no free box takes it, the van still leaves, and false tells the
+        // caller that nothing was housed.
         if (newAnimal != null)
         {
-            AddAnimal(newAnimal, false);
+            bool housed = AddAnimal(newAnimal, false);
 
-            if (_zoomToBox)
+            if (_zoomToBox && housed)
                 EnterBox(instance.newAnimalBox);
 
             newAnimal = null;
-            return true;
+            return housed;
         }
 
         return false;

@@ -77,7 +77,7 @@ public class SeasonManager : MonoBehaviour
 		{
 			case Season.christmas:
 				// Christmas runs from December of seasonYear onward and stays on every later year.
-				return actDate.year > instance.seasonYear || actDate.month >= 12;
+				return actDate.year > instance.seasonYear || (actDate.year == instance.seasonYear && actDate.month >= 12);
 				
 			case Season.easter:
 				// Easter is active from dayStartEaster of monthStartEaster in seasonYear onward,

@@ -113,8 +113,8 @@ public class Snowglobe : MonoBehaviour
 		if(shakeDiff >= minShakeDiff)
 		{
 			// Emission rises in proportion to how far the shake exceeds minShakeDiff; with equal
-			// min and max shake defaults the divisor is zero.
-			emissionRate = Mathf.Clamp(emissionRate + (maxEmissionRate - minEmissionRate) * ((shakeDiff - minShakeDiff) / (maxShakeDiff - minShakeDiff)) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
+			// min and max shake (the defaults) any such shake counts as a full one.
+			emissionRate = Mathf.Clamp(emissionRate + (maxEmissionRate - minEmissionRate) * (maxShakeDiff > minShakeDiff ? (shakeDiff - minShakeDiff) / (maxShakeDiff - minShakeDiff) : 1) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
 			pSystem.emissionRate = emissionRate;
 		}
 		else
