@@ -9,9 +9,10 @@ public class ShopTests
 	[Fact]
 	public void BoughtDecosAppearInParkAndInventory()
 	{
+		// Play, enter a box, claim "Enter 1 boxes" for 100 gold, leave the box.
+		const string gold = "wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\nclick 979 125\nwait 1\nclick 512 249\nwait 1\nclick 984 40\nwait 1\nclick 979 285\nwait 3\n";
 		string data = Example.NewDataFolder();
-		string output = Example.Run(data,
-			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\nclick 979 125\nwait 1\nclick 512 249\nwait 1\nclick 984 40\nwait 1\nclick 979 285\nwait 3\n" +
+		string output = Example.Run(data, gold +
 			"find Fountain\nclick 979 45\nwait 2\nclick 362 429\nwait 1\ngui\nclick 662 474\nwait 1\nclick 662 429\nwait 1\nclick 362 474\nwait 1\ngui\n" +
 			"click 662 429\nwait 1\nclick 662 474\nwait 1\nclick 512 249\nwait 1\ngui\nclick 984 40\nwait 2\nfind Fountain\n" +
 			"click 512 289\nwait 4\nclick 135 748\nwait 1\ngui\nclick 979 285\nwait 240\nclick 512 30\nwait 2\nclick 512 384\nwait 2\n",
@@ -40,7 +41,7 @@ public class ShopTests
 
 		// Another tab clicked while the fountain's confirmation is open closes it: the squirrel tab's item is not offered.
 		string tab = Example.Run(Example.NewDataFolder(),
-			"wait 4\nclick 512 384\nwait 2\nclick 805 358\nwait 3\nclick 979 125\nwait 1\nclick 512 249\nwait 1\nclick 984 40\nwait 1\nclick 979 285\nwait 3\n" +
+			gold +
 			"click 979 45\nwait 2\nclick 362 429\nwait 1\nclick 50 384\nwait 1\ngui\n", "--no-tutorial", "--seed", "3");
 		string[] shown = tab.Split("[gui] group \"\" style=progress_bg");
 		Assert.Contains("texture \"\" style=tab_squirrel_h", shown[^1]);
