@@ -70,8 +70,8 @@ public class ActionCounter : IScrollableWindow
 		GUI.BeginGroup(r);
 		for (int i = 0; i < sortedAchievements.Count; i++)
 		{
-			AchievementInfo a = instance.achievements[sortedAchievements[i].a];
-			AchievementCount c = a.counts[sortedAchievements[i].i];
+			AchievementInfo a = instance.achievements[sortedAchievements[i].achievement];
+			AchievementCount c = a.counts[sortedAchievements[i].tier];
 			
 			if (c.collected)
 			{
@@ -83,8 +83,8 @@ public class ActionCounter : IScrollableWindow
 				{
 					if (!instance.buttonLocked)
 					{
-						selectedAchievement = sortedAchievements[i].a;
-						selectedIndex = sortedAchievements[i].i;
+						selectedAchievement = sortedAchievements[i].achievement;
+						selectedIndex = sortedAchievements[i].tier;
 						FocusManager.RequestFocus(instance.gameObject, FocusPriority.Immediate);
 					}
 				}
@@ -328,7 +328,7 @@ public class ActionCounter : IScrollableWindow
 	{
 		// The previous number of claimable entries is kept so the sound plays only when this check
 		// raises it.
-		int num = numNew;
+		int numNewBefore = numNew;
 		numNew = 0;
 
 		if (_sort)
@@ -353,7 +353,7 @@ public class ActionCounter : IScrollableWindow
 			}
 		}
 
-		if (numNew > num)
+		if (numNew > numNewBefore)
 		{
 			instance.audio.PlayOneShot(instance.soundAchievement);
 		}

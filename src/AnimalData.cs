@@ -90,10 +90,10 @@ public class AnimalData : MonoBehaviour
 	/// checks the medication
 	/// </summary>
 	/// <returns><c>true</c> if right one; otherwise, <c>false</c>.</returns>
-	public static bool IsRightMedication(int _affection, ItemType _item) {
+	public static bool IsRightMedication(int _affliction, ItemType _item) {
 		// An affliction below 0 means none, so no item counts as the right medication.
-		if (_affection < instance.afflictions.Length && _affection >= 0) {
-			return instance.afflictions[_affection].medicationItem == _item;
+		if (_affliction < instance.afflictions.Length && _affliction >= 0) {
+			return instance.afflictions[_affliction].medicationItem == _item;
 		}
 		
 		return false;
@@ -137,16 +137,16 @@ public class AnimalData : MonoBehaviour
 	/// <param name="_type">animal type to retrieve an adoption request for</param>
 	/// <returns></returns>
 	public static int GetAdoptionID(AnimalType _type) {
-		int num = 0;
+		int numMatches = 0;
 		for (int i = 0; i < instance.adoptionTexts.Length; i ++) {
 			// Texts marked AnimalType.all count for every type.
 			if(instance.adoptionTexts[i].animalType == AnimalType.all || instance.adoptionTexts[i].animalType == _type) {
-				num ++;
+				numMatches ++;
 			}
 		}
 		// Picks the r-th matching text uniformly. With 3 matches, r is 0, 1 or 2, and the second
 		// loop returns the index of that match.
-		int r = Random.Range (0, num);
+		int r = Random.Range (0, numMatches);
 		for (int i = 0; i < instance.adoptionTexts.Length; i ++) {
 			if(instance.adoptionTexts[i].animalType == AnimalType.all || instance.adoptionTexts[i].animalType == _type) {
 				if(r == 0) {
@@ -156,7 +156,7 @@ public class AnimalData : MonoBehaviour
 			}
 		}
 
-		// With no matching text, num is 0 and this gives 0, which may be a text meant for another
+		// With no matching text, numMatches is 0 and this gives 0, which may be a text meant for another
 		// type.
 		return 0;
 	}

@@ -167,7 +167,7 @@ public class BoxInteraction : MonoBehaviour {
 			FocusManager.ReleaseFocus();
 		} else if (FocusManager.GetFocusPriority() == FocusPriority.normal) {
 			if (actionType == ActionType.swipeLeft || actionType == ActionType.swipeRight) {
-				AnimalBox box = ParkManager.GetNeightbour(ParkManager.actAnimalBox, actionType == ActionType.swipeLeft);
+				AnimalBox box = ParkManager.GetNeighbour(ParkManager.actAnimalBox, actionType == ActionType.swipeLeft);
 				if (box != null) {
 					ParkManager.OnLeaveBox();
 					ParkManager.EnterBox(box);

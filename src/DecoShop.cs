@@ -69,7 +69,7 @@ public class DecoShop  : IScrollableWindow {
 	private static int				selectedTab;
 	private static int				selectedItem;
 
-	private Rect	rectRectConfirm;
+	private Rect	rectPopupConfirm;
 	private Rect	rectWndConfirm;
 	private Rect	rectBtnConfirmYes;
 	private Rect	rectBtnConfirmNo;
@@ -213,7 +213,7 @@ public class DecoShop  : IScrollableWindow {
             GUI.DrawTexture(GuiScaling.realScreenRect, instance.texBuyBG);
             GuiScaling.SetScaling(true);
             GUI.color = Color.white;
-			GUI.BeginGroup(instance.rectRectConfirm);
+			GUI.BeginGroup(instance.rectPopupConfirm);
 			GUI.Label(instance.rectWndConfirm, LocaManager.GetString("BUY_DECO_CONFIRM"), instance.styleWndConfirm);
 			
 			GUI.DrawTexture(instance.rectConfirmPreview, instance.categories[selectedTab].items[selectedItem].icon);
@@ -433,7 +433,7 @@ public class DecoShop  : IScrollableWindow {
 
 		rectGroup = categories[selectedTab].rectItemGroup;
 		
-		rectRectConfirm = new Rect( (GuiScaling.scaledWidth-stylePopupConfirm.fixedWidth)*0.5f + stylePopupConfirm.margin.left, (GuiScaling.scaledHeight-stylePopupConfirm.fixedHeight)*0.5f + stylePopupConfirm.margin.top, stylePopupConfirm.fixedWidth, stylePopupConfirm.fixedHeight);
+		rectPopupConfirm = new Rect( (GuiScaling.scaledWidth-stylePopupConfirm.fixedWidth)*0.5f + stylePopupConfirm.margin.left, (GuiScaling.scaledHeight-stylePopupConfirm.fixedHeight)*0.5f + stylePopupConfirm.margin.top, stylePopupConfirm.fixedWidth, stylePopupConfirm.fixedHeight);
 		rectWndConfirm = new Rect(styleWndConfirm.margin.left, styleWndConfirm.margin.top, styleWndConfirm.fixedWidth, styleWndConfirm.fixedHeight);
 		rectBtnConfirmYes = new Rect(rectWndConfirm.width-styleBtnConfirmYes.margin.right-styleBtnConfirmYes.fixedWidth,rectWndConfirm.height-styleBtnConfirmYes.margin.bottom-styleBtnConfirmYes.fixedHeight,styleBtnConfirmYes.fixedWidth, styleBtnConfirmYes.fixedHeight);
 		rectBtnConfirmNo = new Rect(rectWndConfirm.width-styleBtnConfirmNo.margin.right-styleBtnConfirmNo.fixedWidth,rectWndConfirm.height-styleBtnConfirmNo.margin.bottom-styleBtnConfirmNo.fixedHeight,styleBtnConfirmNo.fixedWidth, styleBtnConfirmNo.fixedHeight);

@@ -167,7 +167,7 @@ public class ParkManager : ISavedata
             return;
         }
 
-        int numOcuppiedBoxes = 0;
+        int numOccupiedBoxes = 0;
         int numUnoccupiedBoxes = 0;
 
         for (int i = 0; i < instance.houses.Length; i++)
@@ -182,16 +182,16 @@ public class ParkManager : ISavedata
                 else
                 {
                     // Occupied boxes count only when their animal is ready for adoption, so
-                    // numOcuppiedBoxes is the number of adoptable animals.
+                    // numOccupiedBoxes is the number of adoptable animals.
                     if (AnimalReadyForAdoption(instance.houses[i].boxes[j].animal))
-                        numOcuppiedBoxes++;
+                        numOccupiedBoxes++;
                 }
             }
         }
 
         // Nothing can happen with no free box and no adoptable animal, so the counter is extended
         // and no event is started.
-        if (numUnoccupiedBoxes == 0 && numOcuppiedBoxes == 0)
+        if (numUnoccupiedBoxes == 0 && numOccupiedBoxes == 0)
         {
             DayManager.ExtendAnimalCounter();
             return;
@@ -202,9 +202,9 @@ public class ParkManager : ISavedata
         if (numUnoccupiedBoxes == 0)
         {
             //request
-            instance.StartRequest(numOcuppiedBoxes);
+            instance.StartRequest(numOccupiedBoxes);
         }
-        else if (numOcuppiedBoxes == 0)
+        else if (numOccupiedBoxes == 0)
         {
             //transporter
             instance.StartTransporter(numUnoccupiedBoxes);
@@ -213,15 +213,15 @@ public class ParkManager : ISavedata
         {
             // The pick range is widened by the streak counters, which are reset to zero whenever
             // the other event type starts.
-            int rnd = Random.Range(0, (numOcuppiedBoxes + numUnoccupiedBoxes + numTransportersSinceLastRequest + numRequestsSinceLastTransporter));
-            // Values at or above numOcuppiedBoxes + numTransportersSinceLastRequest start a
+            int rnd = Random.Range(0, (numOccupiedBoxes + numUnoccupiedBoxes + numTransportersSinceLastRequest + numRequestsSinceLastTransporter));
+            // Values at or above numOccupiedBoxes + numTransportersSinceLastRequest start a
             // transporter; lower values start a request. Example: 3 free, 2 adoptable, 1
             // transporter since the last request and 0 requests since the last transporter give a
             // range of 0..5, where 0..2 start a request and 3..5 start a transporter.
-            if (rnd >= numOcuppiedBoxes + numTransportersSinceLastRequest)
+            if (rnd >= numOccupiedBoxes + numTransportersSinceLastRequest)
                 instance.StartTransporter(numUnoccupiedBoxes);
             else
-                instance.StartRequest(numOcuppiedBoxes);
+                instance.StartRequest(numOccupiedBoxes);
         }
     }
 
@@ -385,10 +385,10 @@ public class ParkManager : ISavedata
 
         newAnimal.ready = false;
 
-        GameObject[] go = AnimalData.GetVariations(newAnimal.animalType);
-        newAnimal.variation = Random.Range(0, go.Length);
+        GameObject[] variations = AnimalData.GetVariations(newAnimal.animalType);
+        newAnimal.variation = Random.Range(0, variations.Length);
 
-        CreateTransporter(go[newAnimal.variation], false);
+        CreateTransporter(variations[newAnimal.variation], false);
     }
 
     void StartRequest(int numAnimals)
@@ -735,22 +735,22 @@ public class ParkManager : ISavedata
                             if(string.IsNullOrEmpty(sInB[0]))
                                 continue;
 
-                            string[] eqiupments = sInB[0].Split('&');
+                            string[] savedEquipments = sInB[0].Split('&');
                             // The last element after splitting by '&' is not an equipment entry
                             // and is skipped by the loop bound.
-                            for (int j = 0; j < eqiupments.Length - 1; j++)
+                            for (int j = 0; j < savedEquipments.Length - 1; j++)
                             {
                                 if (j >= box.equipments.Length)
                                     break;
 
-                                string[] s = eqiupments[j].Split('§');
+                                string[] s = savedEquipments[j].Split('§');
 
                                 box.equipments[j].OnItem(Inventory.GetItemData(s[0]), true);
                                 box.equipments[j].SetCharge(System.Convert.ToInt32(s[1]));
                             }
 
                             //Cleaned
-                            box.SetCleaned(eqiupments[eqiupments.Length - 1][0] == '1');
+                            box.SetCleaned(savedEquipments[savedEquipments.Length - 1][0] == '1');
                         }
 
                         //Animals
@@ -807,8 +807,8 @@ public class ParkManager : ISavedata
                                 newAnimal.deliveryVar = System.Convert.ToInt32(anim[7]);
                                 newAnimal.ready = false;
 
-                                GameObject[] go = AnimalData.GetVariations(newAnimal.animalType);
-                                CreateTransporter(go[newAnimal.variation], true);
+                                GameObject[] variations = AnimalData.GetVariations(newAnimal.animalType);
+                                CreateTransporter(variations[newAnimal.variation], true);
                             }
                             else
                             {
@@ -859,7 +859,7 @@ public class ParkManager : ISavedata
         return null;
     }
 
-    public static AnimalBox GetNeightbour(AnimalBox _box, bool _left)
+    public static AnimalBox GetNeighbour(AnimalBox _box, bool _left)
     {
         for (int i = 0; i < instance.houses.Length; i++)
         {

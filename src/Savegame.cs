@@ -64,7 +64,7 @@ public class Savegame : MonoBehaviour
 		
 		if(File.Exists(Game.GetPath(instance.savegameName)))
 		{
-			RC4Engine testRC4 = new RC4Engine(instance.savegameKey);	//KEY
+			RC4Engine rc4 = new RC4Engine(instance.savegameKey);	//KEY
 			
 			string inText;
 			StreamReader reader = new StreamReader(Game.GetPath(instance.savegameName), System.Text.Encoding.Unicode);
@@ -79,10 +79,10 @@ public class Savegame : MonoBehaviour
 			char version = inText[0];
 			
 			
-			testRC4.CryptedText = inText.Remove(0, 1);
-			testRC4.Decrypt();
+			rc4.CryptedText = inText.Remove(0, 1);
+			rc4.Decrypt();
 			
-			string[] dataArray = testRC4.InClearText.Split(new char[]{'\n'});
+			string[] dataArray = rc4.InClearText.Split(new char[]{'\n'});
 			
 			int counter;
 			
@@ -116,7 +116,7 @@ public class Savegame : MonoBehaviour
 		// fails midway.
 		FileInfo t = new FileInfo(Game.GetPath("temp.sv")); //tempfile
 		
-		RC4Engine testRC4 = new RC4Engine(instance.savegameKey);	//KEY
+		RC4Engine rc4 = new RC4Engine(instance.savegameKey);	//KEY
 		
 		if(t.Exists)
 			t.Delete();												//delete old tempfile
@@ -135,9 +135,9 @@ public class Savegame : MonoBehaviour
 				outText += data.id.ToString() + '\n' + data.data + '\n';
 			}
 			
-			testRC4.InClearText = outText;
-			testRC4.Encrypt();
-			sw.Write(testRC4.CryptedText);
+			rc4.InClearText = outText;
+			rc4.Encrypt();
+			sw.Write(rc4.CryptedText);
 		}
 		
 		FileInfo file = new FileInfo(Game.GetPath(instance.savegameName));

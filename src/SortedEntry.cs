@@ -1,14 +1,14 @@
 /// <summary>
-/// A row of the achievement list: a is the achievement's index, i the index of its tier.
+/// A row of the achievement list: the achievement's index and the index of its tier.
 /// </summary>
 public class SortedEntry
 {
-	public int a;
-	public int i;
+	public int achievement;
+	public int tier;
 
-	public SortedEntry(int _a, int _i)
+	public SortedEntry(int _achievement, int _tier)
 	{
-		a = _a;
-		i = _i;
+		achievement = _achievement;
+		tier = _tier;
 	}
 }
