@@ -400,9 +400,6 @@ public class Animal : MonoBehaviour
 	
 	public void OnRotate(AnimationEvent _event)
 	{
-		Quaternion r = new Quaternion();
-		r.eulerAngles = new Vector3(0, targetRot + _event.floatParameter, 0);
-		
 		delayedRotation = _event.floatParameter;
 	}
 	public void OnActionFinished(AnimationEvent _event)
@@ -577,7 +574,6 @@ public class Animal : MonoBehaviour
 		}
 		else if (targetAction == AnimalActionType.ready)
 		{
-			targetAction = AnimalActionType.ready;
 			busy = false;
 			Inventory.Show(true);
 		}

@@ -266,7 +266,6 @@ public class BoxEquipment : MonoBehaviour {
 			charge = 0;
 			animator = null;
 			decoID = string.Empty;
-			animator = null;
 			decoObject = null;
 		}
 	}

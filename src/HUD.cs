@@ -447,7 +447,7 @@ public class HUD : MonoBehaviour
 						// The button textures change each frame based on the delivery and request
 						// variants, so these styles are shared and their backgrounds are
 						// overwritten here.
-						styleBtnTruck.normal.background = (Texture2D)AnimalData.instance.transporterPics[ParkManager.newAnimal.deliveryVar];
+						styleBtnTruck.normal.background = AnimalData.instance.transporterPics[ParkManager.newAnimal.deliveryVar];
 						if (GUI.Button(rectBtnTruck, GUIContent.none, styleBtnTruck))
 						{
 							lastButton = ButtonID.truck;
@@ -456,7 +456,7 @@ public class HUD : MonoBehaviour
 					}
 					if (ParkManager.requestedBox >= 0)
 					{
-						styleBtnZoo.normal.background = (Texture2D)AnimalData.instance.adoptionPics[ParkManager.requestPic];
+						styleBtnZoo.normal.background = AnimalData.instance.adoptionPics[ParkManager.requestPic];
 						if (GUI.Button(rectBtnZoo, GUIContent.none, styleBtnZoo))
 						{
 							lastButton = ButtonID.zoo;
@@ -577,13 +577,13 @@ public class HUD : MonoBehaviour
 						GUI.HorizontalSlider(styleSheet.styles[4].rect, ParkManager.actAnimalBox.animal.wellness, 0, 1, styleSheet.styles[4].style, styleSheet.styles[2].style); 
 						GUI.HorizontalSlider(styleSheet.styles[5].rect, ParkManager.actAnimalBox.animal.health, 0, 1, styleSheet.styles[5].style, styleSheet.styles[2].style); 
 						GUI.HorizontalSlider(styleSheet.styles[6].rect, ParkManager.actAnimalBox.animal.condition, 0, 1, styleSheet.styles[6].style, styleSheet.styles[2].style); 
-						styleSheet.styles[8].style.normal.background =  (Texture2D)ParkManager.actAnimalBox.animal.picAnimalType; 
+						styleSheet.styles[8].style.normal.background = ParkManager.actAnimalBox.animal.picAnimalType; 
 						GUI.Label(styleSheet.styles[8].rect, GUIContent.none, styleSheet.styles[8].style); 
-						styleSheet.styles[9].style.normal.background =  (Texture2D)ParkManager.actAnimalBox.animal.portrait; 
+						styleSheet.styles[9].style.normal.background = ParkManager.actAnimalBox.animal.portrait; 
 						GUI.Label(styleSheet.styles[9].rect, GUIContent.none, styleSheet.styles[9].style); 
 						if (ParkManager.actAnimalBox.animal.affliction >= 0)
 						{
-							styleSheet.styles[10].style.normal.background = (Texture2D)AnimalData.instance.afflictions[ParkManager.actAnimalBox.animal.affliction].icon; 
+							styleSheet.styles[10].style.normal.background = AnimalData.instance.afflictions[ParkManager.actAnimalBox.animal.affliction].icon; 
 							GUI.Label(styleSheet.styles[10].rect, GUIContent.none, styleSheet.styles[10].style); 
 							GUI.Label(styleSheet.styles[11].rect, LocaManager.GetString(AnimalData.instance.afflictions[ParkManager.actAnimalBox.animal.affliction].locaID), styleSheet.styles[11].style); 
 							// For an animal in the park, the affliction counts as treated once at
@@ -604,20 +604,20 @@ public class HUD : MonoBehaviour
 						GUI.HorizontalSlider(styleSheet.styles[4].rect, ParkManager.newAnimal.instance.wellness, 0, 1, styleSheet.styles[4].style, styleSheet.styles[2].style); 
 						GUI.HorizontalSlider(styleSheet.styles[5].rect, ParkManager.newAnimal.instance.health, 0, 1, styleSheet.styles[5].style, styleSheet.styles[2].style); 
 						GUI.HorizontalSlider(styleSheet.styles[6].rect, ParkManager.newAnimal.instance.condition, 0, 1, styleSheet.styles[6].style, styleSheet.styles[2].style); 
-						styleSheet.styles[8].style.normal.background =  (Texture2D)ParkManager.newAnimal.instance.picAnimalType; 
+						styleSheet.styles[8].style.normal.background = ParkManager.newAnimal.instance.picAnimalType; 
 						GUI.Label(styleSheet.styles[8].rect, GUIContent.none, styleSheet.styles[8].style); 
-						styleSheet.styles[9].style.normal.background =  (Texture2D)ParkManager.newAnimal.instance.portrait; 
+						styleSheet.styles[9].style.normal.background = ParkManager.newAnimal.instance.portrait; 
 						GUI.Label(styleSheet.styles[9].rect, GUIContent.none, styleSheet.styles[9].style); 
 						if (ParkManager.newAnimal.affliction >= 0)
 						{
-							styleSheet.styles[10].style.normal.background = (Texture2D)AnimalData.instance.afflictions[ParkManager.newAnimal.affliction].icon; 
+							styleSheet.styles[10].style.normal.background = AnimalData.instance.afflictions[ParkManager.newAnimal.affliction].icon; 
 							GUI.Label(styleSheet.styles[10].rect, GUIContent.none, styleSheet.styles[10].style); 
 							GUI.Label(styleSheet.styles[11].rect, LocaManager.GetString(AnimalData.instance.afflictions[ParkManager.newAnimal.affliction].locaID), styleSheet.styles[11].style); 
 							GUI.Label(styleSheet.styles[12].rect, LocaManager.GetString("AFFLICTION_TODO"), styleSheet.styles[12].style); 
 						}
 						else
 						{
-							styleSheet.styles[10].style.normal.background = (Texture2D)AnimalData.instance.IconNoAffliction; 
+							styleSheet.styles[10].style.normal.background = AnimalData.instance.IconNoAffliction; 
 							GUI.Label(styleSheet.styles[10].rect, GUIContent.none, styleSheet.styles[10].style); 
 						}
 					}
@@ -664,7 +664,7 @@ public class HUD : MonoBehaviour
 					}
 
 					// Texture
-					styleSheet.styles[4].style.normal.background = (Texture2D)AnimalData.instance.adoptionPics[ParkManager.requestPic]; 
+					styleSheet.styles[4].style.normal.background = AnimalData.instance.adoptionPics[ParkManager.requestPic]; 
 					GUI.Label(styleSheet.styles[4].rect, GUIContent.none, styleSheet.styles[4].style); 
 				}
 
@@ -672,7 +672,7 @@ public class HUD : MonoBehaviour
 				else if (styleSheet.type == PopupType.decoShop || styleSheet.type == PopupType.achievements || styleSheet.type == PopupType.store)
 				{
 					GUI.Label(styleSheet.styles[0].rect, GUIContent.none, styleSheet.styles[0].style); 
-					GUI.DrawTexture(styleSheet.styles[1].rect, ((Texture2D)styleSheet.styles[1].style.normal.background));
+					GUI.DrawTexture(styleSheet.styles[1].rect, styleSheet.styles[1].style.normal.background);
 					if (GUI.Button(styleSheet.styles[2].rect, GUIContent.none, styleSheet.styles[2].style))
 					{
 						lastButton = ButtonID.close;
@@ -681,7 +681,7 @@ public class HUD : MonoBehaviour
 					if (styleSheet.type != PopupType.store)
 					{
 						GUI.Label(styleSheet.styles[3].rect, Progress.money.ToString(), styleSheet.styles[3].style);
-						GUI.DrawTexture(styleSheet.styles[4].rect, (Texture2D)styleSheet.styles[4].style.normal.background);
+						GUI.DrawTexture(styleSheet.styles[4].rect, styleSheet.styles[4].style.normal.background);
 					}
 					else
 					{
@@ -710,7 +710,7 @@ public class HUD : MonoBehaviour
 				else if (styleSheet.type == PopupType.tutor)
 				{
 					GUI.Label(styleSheet.styles[0].rect, Tutorial.actText, styleSheet.styles[0].style);
-					GUI.DrawTexture(styleSheet.styles[1].rect, (Texture2D)styleSheet.styles[1].style.normal.background);
+					GUI.DrawTexture(styleSheet.styles[1].rect, styleSheet.styles[1].style.normal.background);
 					if (GUI.Button(styleSheet.styles[2].rect, GUIContent.none, styleSheet.styles[2].style))
 					{
 						lastButton = ButtonID.close;
@@ -761,7 +761,7 @@ public class HUD : MonoBehaviour
 				// Map
 				else if (styleSheet.type == PopupType.map)
 				{
-					GUI.DrawTexture(styleSheet.styles[0].rect, (Texture2D)styleSheet.styles[0].style.normal.background);
+					GUI.DrawTexture(styleSheet.styles[0].rect, styleSheet.styles[0].style.normal.background);
 					if (GUI.Button(styleSheet.styles[1].rect, GUIContent.none, styleSheet.styles[1].style))
 					{
 						lastButton = ButtonID.close;

@@ -345,11 +345,9 @@ public class ParkManager : ISavedata
 
         newAnimal.health = AnimalData.instance.afflictions[newAnimal.affliction].GetRandomHealth();
 
-        float cond = Random.Range(0.0f, 0.5f);
-        newAnimal.weight = cond;
+        newAnimal.weight = Random.Range(0.0f, 0.5f);
 
-        cond = Random.Range(0.0f, 0.5f);
-        newAnimal.wellness = cond;
+        newAnimal.wellness = Random.Range(0.0f, 0.5f);
 
         newAnimal.deliveryVar = Random.Range(0, AnimalData.instance.transporterPics.Length);
 
@@ -1012,8 +1010,7 @@ public class ParkManager : ISavedata
 
     string GenerateRequestText(int _id, string _animalName)
     {
-        string text = AnimalData.GetAdoptionText(_id);
-        return text.Replace("%NAME%", _animalName);
+        return AnimalData.GetAdoptionText(_id).Replace("%NAME%", _animalName);
     }
 
     public static void AddAvailableAnimalType(AnimalType _type)

@@ -106,7 +106,7 @@ public class Progress : ISavedata
 			instance.audio.PlayOneShot(instance.soundXP);
 		
 		// Bar fill is xp toward the next level, clamped to 0..1 since xp can exceed the threshold.
-		visibleXp = Mathf.Clamp01((float)xp / (float)instance.GetXpForLevel(level + 1));
+		visibleXp = Mathf.Clamp01((float)xp / instance.GetXpForLevel(level + 1));
 		
 		comp.Setup(_xp, pos, instance.wayFlyingXP, instance.timeFlyingXP, instance.styleStar);
 	}
@@ -152,7 +152,7 @@ public class Progress : ISavedata
 		
 		DecoShop.CountNew();
 		
-		visibleXp = Mathf.Clamp01((float)xp / (float)instance.GetXpForLevel(level + 1));
+		visibleXp = Mathf.Clamp01((float)xp / instance.GetXpForLevel(level + 1));
 	}
 	
 	int trackXP;

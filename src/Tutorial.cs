@@ -121,7 +121,7 @@ public class Tutorial : ISavedata {
 		}
 
 		Inventory.SetTab(s.inventoryTab);
-		Inventory.Highlight(string.IsNullOrEmpty(s.highlightedItem) ? null : s.highlightedItem);
+		Inventory.Highlight(s.highlightedItem);
 		if( s.particles != null )
 			s.particles.Play();
 
