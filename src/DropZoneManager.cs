@@ -83,8 +83,8 @@ public class DropZoneManager : MonoBehaviour {
 		// Random point inside the zone in local space, then rotated by the zone's y angle (degrees
 		// to radians) and moved to its position.
 		Vector3 pos = new Vector3(0.5f*UnityEngine.Random.Range(-_info.size.x, _info.size.x), _info.position.y, 0.5f*UnityEngine.Random.Range(-_info.size.z, _info.size.z));
-		float sinus = -Mathf.Sin(0.017453292f * _info.rotation);
-		float cosinus = Mathf.Cos(0.017453292f * _info.rotation);
+		float sinus = -Mathf.Sin(Mathf.Deg2Rad * _info.rotation);
+		float cosinus = Mathf.Cos(Mathf.Deg2Rad * _info.rotation);
 		float localX = pos.x;
 		pos.x = localX*cosinus - pos.z*sinus + _info.position.x;
 		pos.z = pos.z*cosinus + localX*sinus + _info.position.z;

@@ -45,9 +45,8 @@ public class ParkManager : ISavedata
         // has run.
         instance = this;
 
-        // Indexed by (int)AnimalType, so every AnimalType cast here must be below 11 or the array
-        // access throws.
-        animalAvailable = new bool[11];
+        // Indexed by (int)AnimalType, one entry per type.
+        animalAvailable = new bool[(int)AnimalType.numTypes];
         // -1 means that no adoption request is open, and StartAnimalEvent checks requestedHouse >=
         // 0 for that.
         requestedHouse = -1;
@@ -1015,7 +1014,6 @@ public class ParkManager : ISavedata
 
     public static void AddAvailableAnimalType(AnimalType _type)
     {
-        // Types with values of 11 or more throw IndexOutOfRange.
         animalAvailable[(int)_type] = true;
     }
 
