@@ -8,7 +8,7 @@ public class CareTests
 		return _text.Substring(a, _text.IndexOf(_to, a) - a);
 	}
 
-	// Job 6: the van's squirrel (flu) housed in SquirrelBox1. Food is refused until the bowl holds it, then
+	// The van's squirrel (flu) housed in SquirrelBox1. Food is refused until the bowl holds it, then
 	// takes 3 portions; the bowl shows as in use; a snack and the injection change the animal, the pill is
 	// refused; the clipboard's stats popup shows the values before and after.
 	[Fact]
@@ -42,7 +42,7 @@ public class CareTests
 		Assert.Contains("label \"Healthy\" style=stats_affliction_state", gui[3]);
 	}
 
-	// Job 7: in SkunkBox1 a click on the skunk plays its touch reaction with hearts; a drag over it is stroke mode with
+	// In SkunkBox1 a click on the skunk plays its touch reaction with hearts; a drag over it is stroke mode with
 	// the stroke camera until the finger lifts; a click on the bed placed on the sleep spot sends it there.
 	[Fact]
 	public void TapStrokeAndDecoClickReachTheAnimal()

@@ -3,7 +3,7 @@ using Xunit;
 
 public class CleanTests
 {
-	// Job 8: after an adoption the box is dirty and the spade slides in; a pile dragged away from the bucket is put
+	// After an adoption the box is dirty and the spade slides in; a pile dragged away from the bucket is put
 	// back; piles dropped on the bucket are swept and the hose comes out; hosing both dirt patches cleans the box:
 	// the hose, dirt and bucket go and the inventory comes back.
 	[Fact]

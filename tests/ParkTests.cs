@@ -17,7 +17,7 @@ public class ParkTests
 		return new[] { int.Parse(p[2]), int.Parse(p[3]) };
 	}
 
-	// Job 3: a slow drag scrolls the camera, which drifts on after the release; a pinch changes its height; a click on the
+	// A slow drag scrolls the camera, which drifts on after the release; a pinch changes its height; a click on the
 	// achievements button over the box's centre opens the popup and does not enter the box; a click beside it enters a box
 	// (zoom to its camera target, the other house hidden, the box collider off so the clipboard inside answers); swipes enter
 	// the neighbours; the back button and Escape leave to the box's leave pose; the camera stops at moveRect's edge.
@@ -50,7 +50,7 @@ public class ParkTests
 		Assert.True(Point(t[t.Length - 1])[0] < 512);
 	}
 
-	// Job 4: the day's animal timer sends a van; the truck button shows once it has arrived; it turns the camera to the van,
+	// The day's animal timer sends a van; the truck button shows once it has arrived; it turns the camera to the van,
 	// the van opens and the stats popup shows the new animal; closing it houses the animal in the free box of its house,
 	// enters that box and gives its XP, and the van drives off.
 	[Fact]
@@ -71,7 +71,7 @@ public class ParkTests
 		}, Trace(output, "[find]", "[sound] transporter", "btn_truck", "CamState", "stats_name", "slider", "style=stats_affliction ", "added to box Squirrel", "Action: enterBox", "xp_star"));
 	}
 
-	// Job 5: the healthy skunk gets a request; its button enters the box with the request text; no keeps the animal and
+	// The healthy skunk gets a request; its button enters the box with the request text; no keeps the animal and
 	// counts the denial; the next request's yes lets it go with the adoption gold and XP, and the box is left dirty.
 	[Fact]
 	public void AdoptionRequestDeniedThenAccepted()

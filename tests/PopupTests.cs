@@ -2,7 +2,7 @@ using Xunit;
 
 public class PopupTests
 {
-	// Job 15: the map button opens the map popup and its close button closes it.
+	// The map button opens the map popup and its close button closes it.
 	[Fact]
 	public void MapButtonOpensAndClosesTheMap()
 	{
@@ -13,7 +13,7 @@ public class PopupTests
 		Assert.DoesNotContain("style=map_close", parts[3]);
 	}
 
-	// Job 15: in the tutorial the tutor button brings back the step's text.
+	// In the tutorial the tutor button brings back the step's text.
 	[Fact]
 	public void TutorButtonShowsTheStepText()
 	{
@@ -24,7 +24,7 @@ public class PopupTests
 		Assert.Contains("label \"A van brings an animal in need. Tap the van button.\" style=tutor_text", parts[2]);
 	}
 
-	// Job 16: the device's language picks the loca file through the mappings; an unsupported one falls back to English.
+	// The device's language picks the loca file through the mappings; an unsupported one falls back to English.
 	[Theory]
 	[InlineData("de_DE.UTF-8", "[log] loca mapping triggered: de -> en")]
 	[InlineData("fr_FR.UTF-8", "[log] set locale: en (requested locale was: fr)")]

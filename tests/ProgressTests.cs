@@ -5,7 +5,7 @@ public class ProgressTests
 {
 	const string adopt = "wait 4\nclick 512 384\nwait 28\nclick 60 265\nwait 3\nclick 372 524\n";
 
-	// Job 10: the adoption brings 120 gold and 30 XP shown as a flying "+30" that is gone 1.5 s later; buying
+	// The adoption brings 120 gold and 30 XP shown as a flying "+30" that is gone 1.5 s later; buying
 	// the toy costs 30 (and gives 5 XP); taking in the van's squirrel (20) makes 55 XP, still level 1; the
 	// litter (5) reaches the 60 of level 1 and shows level 2.
 	[Fact]
@@ -27,7 +27,7 @@ public class ProgressTests
 		Assert.Contains("label \"2\" style=level", parts[3]);
 	}
 
-	// Job 11: the visitor achievement is claimed for 100, once; after the adoption the list shows the
+	// The visitor achievement is claimed for 100, once; after the adoption the list shows the
 	// claimable adoption first, then the collected visitor tier, then the next open tiers; claiming adds 150, once.
 	[Fact]
 	public void AchievementsAreSortedAndPayTheirRewardOnce()
@@ -54,7 +54,7 @@ public class ProgressTests
 	}
 }
 
-// The level rule job 10 rests on: level n + 1 costs 55 + 5 * (n + 1)^2 XP, the rest is carried over, and one
+// The level rule: level n + 1 costs 55 + 5 * (n + 1)^2 XP, the rest is carried over, and one
 // award gains one level at most.
 [Collection("scene")]
 public class LevelTests

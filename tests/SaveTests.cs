@@ -5,7 +5,7 @@ using Xunit;
 
 public class SaveTests
 {
-	// Job 2 and job 9: a new park with the special skunk; an achievement collected; the day ends at its
+	// A new park with the special skunk; an achievement collected; the day ends at its
 	// end, the clock-out writes the encrypted savegame, the night takes its loss and the popup starts
 	// day 2; a second run, on a device with another language, loads what was saved.
 	[Fact]
@@ -40,7 +40,7 @@ public class SaveTests
 		Assert.Contains("label \"100\" style=money", second);
 		Assert.Contains("label \"Enter 1 boxes\" style=ach_claimed", second);
 	}
-	// Job 9: a relevant action before clockoutSecondsMin, or while a request waits, does not allow the
+	// A relevant action before clockoutSecondsMin, or while a request waits, does not allow the
 	// clock-out; one after it, with nothing pending, does.
 	[Fact]
 	public void RelevantActionAfterTheMinimumTimeAllowsClockOut()

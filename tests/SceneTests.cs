@@ -8,7 +8,7 @@ public class SceneTests
 {
 	static bool Near(Vector3 _a, Vector3 _b) { return _a == _b; }
 
-	// Job 20: the start emission holds, fades out linearly and ends; then a tilt faster than minShakeDiff per second, or Space, snows within the emission bounds, with one event per start.
+	// The start emission holds, fades out linearly and ends; then a tilt faster than minShakeDiff per second, or Space, snows within the emission bounds, with one event per start.
 	[Fact]
 	public void SnowglobeFadesItsStartEmissionThenSnowsOnShake()
 	{
@@ -42,7 +42,7 @@ public class SceneTests
 		Assert.Equal(2, Regex.Matches(output.ToString(), @"\[event\] SnowGlobe").Count);
 	}
 
-	// Job 21: a head at (3, -2) moves the camera to that offset in its rig and the look-at point a tenth of it the other way; the camera looks at that point, which GetLookatPosition gives.
+	// A head at (3, -2) moves the camera to that offset in its rig and the look-at point a tenth of it the other way; the camera looks at that point, which GetLookatPosition gives.
 	[Fact]
 	public void HeadMovesTheCameraOffsetAndItsLookatPoint()
 	{
@@ -60,7 +60,7 @@ public class SceneTests
 		Engine.Frame();
 	}
 
-	// Job 22: the zones register and are hidden; drop points fall inside the zones (the pond is turned 30 degrees), picked by area 100 : 25; a named zone gives a point in it; an unknown id is reported.
+	// The zones register and are hidden; drop points fall inside the zones (the pond is turned 30 degrees), picked by area 100 : 25; a named zone gives a point in it; an unknown id is reported.
 	[Fact]
 	public void DropPositionsFallInsideTheZonesByArea()
 	{
@@ -97,7 +97,7 @@ public class SceneTests
 		return Mathf.Abs(local.x) <= _size / 2 && Mathf.Abs(local.z) <= _size / 2 && local.y == 0;
 	}
 
-	// Job 4's animals: a prefab without a drag particle system is created; its Awake hands OnItemDrag no item.
+	// Animals: a prefab without a drag particle system is created; its Awake hands OnItemDrag no item.
 	[Fact]
 	public void AnimalWithoutDragParticlesIsCreated()
 	{
@@ -117,7 +117,7 @@ public class SceneTests
 		}
 	}
 
-	// Job 23: Show opens the browser link.
+	// Show opens the browser link.
 	[Fact]
 	public void FacebookShowOpensTheBrowserLink()
 	{

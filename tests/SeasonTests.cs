@@ -4,7 +4,7 @@ using Xunit;
 [Collection("scene")]
 public class SeasonTests
 {
-	// Job 17: the scene's season is halloween on its override date 2013-10-31, so the deco tab shows the
+	// The scene's season is halloween on its override date 2013-10-31, so the deco tab shows the
 	// pumpkin and not the easter egg.
 	[Fact]
 	public void OnlyItemsOfTheActiveSeasonShow()

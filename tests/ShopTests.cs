@@ -2,7 +2,7 @@ using Xunit;
 
 public class ShopTests
 {
-	// Job 12: with the 100 gold of "Enter 1 boxes", the shop's park tab shows the statue locked until level 3
+	// With the 100 gold of "Enter 1 boxes", the shop's park tab shows the statue locked until level 3
 	// and the marmot tab disabled; the fountain goes through the confirm popup, the toy is cancelled once and
 	// then bought; the banner opens its link. The fountain stands in the park, the toy is in the box's bar,
 	// and both are still there in the next run. A tab change closes an open confirmation.

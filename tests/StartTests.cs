@@ -5,7 +5,7 @@ public class StartTests
 {
 	const string play = "wait 4\nclick 512 384\n";
 
-	// Job 1: logo, Play, the HUD with level, money and day; Escape back to the start screen, and Escape there quits.
+	// Logo, Play, the HUD with level, money and day; Escape back to the start screen, and Escape there quits.
 	[Fact]
 	public void LogoThenPlayShowsHudAndEscapeReturnsAndQuits()
 	{

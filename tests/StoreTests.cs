@@ -5,7 +5,7 @@ using Xunit;
 
 public class StoreTests
 {
-	// Job 13: the marmot box is neither free nor bought, so a click opens its store popup; the validated product
+	// The marmot box is neither free nor bought, so a click opens its store popup; the validated product
 	// shows its Buy button; the purchase ends unpaid, the popup stays with its Buy button, and the van skips the locked house.
 	[Fact]
 	public void LockedBoxOpensStoreAndUnpaidPurchaseKeepsItLocked()
@@ -30,7 +30,7 @@ public class StoreTests
 [Collection("scene")]
 public class StoreSceneTests
 {
-	// Job 13 in-process: the store popup's restore leaves the product validated and not bought; once this test marks
+	// In-process: the store popup's restore leaves the product validated and not bought; once this test marks
 	// it paid, Buy unlocks the marmots, and a later run on a copy of the saved data enters the marmot box.
 	[Fact]
 	public void RestoreKeepsProductUnboughtAndPaidPurchaseUnlocksThroughSaveAndLoad()

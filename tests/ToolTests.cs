@@ -5,7 +5,7 @@ using Xunit;
 
 public class ToolTests
 {
-	// Job 18: F12 writes a PNG of ScreenshotTool's size, named by date, into <data>/Screenshots; the camera's fov and aspect come back, so the house stays on its pixel.
+	// F12 writes a PNG of ScreenshotTool's size, named by date, into <data>/Screenshots; the camera's fov and aspect come back, so the house stays on its pixel.
 	[Fact]
 	public void F12WritesDatedPngAndRestoresTheCamera()
 	{
@@ -20,7 +20,7 @@ public class ToolTests
 		Assert.Equal(new byte[] { 0, 0, 8, 0, 0, 0, 4, 128 }, File.ReadAllBytes(png)[16..24]);
 	}
 
-	// Job 19: the FPS window is blank white until its first interval, then shows the frames per second in green (29 and above).
+	// The FPS window is blank white until its first interval, then shows the frames per second in green (29 and above).
 	[Fact]
 	public void FpsWindowShowsFramesPerSecondInItsThresholdColour()
 	{

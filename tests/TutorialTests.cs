@@ -4,7 +4,7 @@ using Xunit;
 
 public class TutorialTests
 {
-	// Job 14: a new game plays the scene's tutorial (welcome, the special van, bowl, food and medicine for
+	// A new game plays the scene's tutorial (welcome, the special van, bowl, food and medicine for
 	// Pip in the tutorial box, back button, the forced squirrel request) with the other buttons locked
 	// until their step; then free play: an animal event, the map, every button unlocked; the finished
 	// tutorial stays finished after the clock-out's save and a second run.
