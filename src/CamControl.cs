@@ -218,7 +218,7 @@ public class CamControl : MonoBehaviour
 	public void OnDrag( DragGesture _gesture )
 	{
 		// no drags when clicked on box at the moment
-		if( scrollingEnabled==false || Game.state!=Game.GameState.ingame || HUD.IsPopupActive() || Game.state!=Game.GameState.ingame )
+		if( scrollingEnabled==false || Game.state!=Game.GameState.ingame || HUD.IsPopupActive() )
 			return;
 		
 		// starting

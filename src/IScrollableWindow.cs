@@ -27,7 +27,6 @@ public abstract class IScrollableWindow : ISavedata {
 	private void OnDisable() {
 		scrollingActive = false;
 		dragRecognizer.OnGesture -= OnDrag;
-		scrollingActive = false;
 		buttonLocked = false;
 	}
 
