@@ -347,10 +347,10 @@ public class AnimalBox : MonoBehaviour
 		// Equipment is checked before animals, so a hit object that has both parents goes to the
 		// equipment.
 		if(hit != null) {
-			// litter
-			BoxEquipment lit = hit.GetComponentInParent<BoxEquipment>();
-			if(lit != null) {
-				bool acc = lit.OnItem (_item, false);
+			// equipment
+			BoxEquipment equipment = hit.GetComponentInParent<BoxEquipment>();
+			if(equipment != null) {
+				bool acc = equipment.OnItem (_item, false);
 				// Drag feedback is cleared on every outcome, whether or not the drop was accepted.
 				OnItemDrop (); // hack
 

@@ -298,10 +298,9 @@ public class BoxInteraction : MonoBehaviour {
 		} else if (_gesture.Phase == ContinuousGesturePhase.Ended) {
 			if (dragMode == BoxDragMode.spadeFull) {
 				GameObject _go = ClickRayCast.GetObjectUnderPoint((int)_gesture.Position.x, (int)_gesture.Position.y, layerTrash);
-				bool fail = false;
+				bool onBucket = false;
 				if (_go == ParkManager.actAnimalBox.trashBucket.gameObject) {
-					// Here fail means the pile was dropped on the bucket, so it is not restored.
-					fail = true;
+					onBucket = true;
 					if (ParkManager.actAnimalBox.OnLitterRemoved()) {
 						posSpade.SetOnOff(false);
 						ParkManager.actAnimalBox.waterHose.Show(true, false);
@@ -311,7 +310,7 @@ public class BoxInteraction : MonoBehaviour {
 					audio.PlayOneShot(sndDrop);
 				}
 				// A pile dropped anywhere else goes back in place.
-				if (!fail) {
+				if (!onBucket) {
 					lastPile.Restore(true);
 					lastPile.Restore(false);
 				}
